@@ -1,9 +1,6 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 using System;
-using BestHTTP;
 using GameAnalyticsSDK;
-using Photon;
 
 [System.Serializable]
 public class LevelAddressClass

@@ -88,7 +88,6 @@ public class NetworkManager : MonoBehaviour {
             {
                 ReportLog("result is Null, IsRegister:" + GameManager.Profile.NewOnline.IsRegister, string.Empty);
                 status.ResponseCode = 400;
-                status.Status = false;
                 OnStartRequestRecive(result, status, err);
                 return;
             }

@@ -489,7 +489,7 @@ public class ProfileAPI : MonoBehaviour
         if (userInfo.offers != null && !string.IsNullOrEmpty(userInfo.offers.id))
         {
             // The server's offer key is overwritten with the local new-user key before the offer
-            // is added, timestamped with the game's current date.
+            // is stored; the next init's CheckUserOfferExist starts it with the server's time.
             userInfo.offers.oid = Linker.Link.SpecialOfferHandler.NewUserSpecialOfferKey;
             Linker.Link.SpecialOfferHandler.AddNewUserOffer(VideoAdsManager.ConvertToUnixTimestamp(GameManager.GetDateTime()), userInfo.offers);
         }

@@ -8,7 +8,7 @@ using System.Linq;
 
 public class ServerAccess : MonoBehaviour
 {
-    public void PhpRequest<T>(string fileAddress, int timeOut, Action<T, bool, bool> callBack, bool showLoading, string[] postVars = null, string[] postValues = null, bool defMode = true)
+    public void PhpRequest<T>(string fileAddress, int timeOut, Action<T, bool, bool> callBack, bool showLoading = false, string[] postVars = null, string[] postValues = null, bool defMode = true)
     {
         if (showLoading)
         {

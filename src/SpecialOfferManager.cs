@@ -133,7 +133,7 @@ public class SpecialOfferManager : TimerHandler
         SpIsRunning = true;
     }
 
-    public void AddNewUserOffer(double nowTime, SpecialOfferClass offer, bool setTime) //To Init TimerAlarms
+    public void AddNewUserOffer(double nowTime, SpecialOfferClass offer, bool setTime = false) //To Init TimerAlarms
     {
         if(setTime)
         {

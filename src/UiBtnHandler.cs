@@ -25,7 +25,7 @@ public class UiBtnHandler : MonoBehaviour
 
     public void PlayPriderelPlus()
     {
-        Menu<PriderelPlusMainMenu>.Instance.PlayIntro = true;
+        Menu<AmirzaPlusMainMenu>.Instance.PlayIntro = true;
         Linker.Link.CloudHandel.PlusEnter = true;
         Linker.Link.CloudHandel.CloseCloud();
     }
