@@ -1,0 +1,22 @@
+// Stand-in for the Simple Android Notifications plugin (namespace Assets.SimpleAndroidNotifications):
+// scheduling and cancelling are recorded as "notification" outside effects.
+using System;
+using UnityEngine;
+
+namespace Assets.SimpleAndroidNotifications
+{
+    public static class NotificationManager
+    {
+        static int lastId;
+
+        // Returns the scheduled notification's id.
+        public static int Send(TimeSpan delay, string title, string message)
+        {
+            var id = ++lastId;
+            OutsideEffects.Record("notification", "#" + id + " in " + (int)delay.TotalSeconds + "s: " + title + " | " + message);
+            return id;
+        }
+
+        public static void CancelAll() { OutsideEffects.Record("notification", "cancel all"); }
+    }
+}
