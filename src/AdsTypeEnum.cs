@@ -1,0 +1,6 @@
+public enum AdsTypeEnum
+{
+    EndOfLevel,
+    EndOfCrossyLevel,
+    DailyReward
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AnimationAndUiHandler : MonoBehaviour
+{
+    public AbandonInGame abandon;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CrossyLevelHandler : MonoBehaviour
+{
+    [HideInInspector]
+    public bool IsCrossy;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A mobile operator's subscription service.
+/// </summary>
+public interface IVasProvider
+{
+    void StartRegisterToSub();
+}

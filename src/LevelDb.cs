@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class LevelDb
+{
+    public int LevelId;
+    public int Coin;
+}

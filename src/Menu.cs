@@ -1,0 +1,50 @@
+using UnityEngine;
+
+/// <summary>
+/// A screen or popup in the scene, shown by activation and kept on MenuManager's stack while open.
+/// </summary>
+public abstract class Menu : MonoBehaviour
+{
+    /// <summary>
+    /// A full-screen menu hides the menus under it while it is on top; a popup does not.
+    /// </summary>
+    public virtual bool DisableMenusUnderneath { get { return true; } }
+
+    public virtual void OnBackPressed()
+    {
+    }
+}
+
+/// <summary>
+/// A menu with one instance, set when it first wakes (menus are inactive until first shown).
+/// </summary>
+public abstract class Menu<T> : Menu where T : Menu<T>
+{
+    public static T Instance { get; private set; }
+
+    protected virtual void Awake()
+    {
+        Instance = (T)this;
+    }
+
+    protected virtual void OnDestroy()
+    {
+        if (Instance == this)
+            Instance = null;
+    }
+
+    protected static T Find()
+    {
+        return Instance != null ? Instance : FindObjectOfType<T>(true);
+    }
+
+    /// <summary>
+    /// Activates the menu (so it wakes and Instance is set) and puts it on top of the stack.
+    /// </summary>
+    protected static void Open(T menu)
+    {
+        menu.gameObject.SetActive(true);
+        Instance = menu;
+        MenuManager.Instance.OpenMenu(menu);
+    }
+}

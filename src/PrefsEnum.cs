@@ -1,0 +1,8 @@
+/// <summary>
+/// Settings kept through PlayerPrefsEnum under their names.
+/// </summary>
+public enum PrefsEnum
+{
+    Music,
+    Sound
+}

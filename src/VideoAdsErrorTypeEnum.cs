@@ -1,0 +1,5 @@
+public enum VideoAdsErrorTypeEnum
+{
+    NoAds,
+    NotSeenFull
+}
