@@ -276,6 +276,9 @@ public static class Commands
             sb.Append("dialog: ").Append(string.IsNullOrEmpty(d.Title) ? "" : Flat(d.Title) + " | ").Append(Flat(d.Message))
                 .Append(" | [").Append(d.YesLabel).Append("] (click MessageMenu.OnYes)")
                 .Append(d.NoLabel == null ? "" : " [" + d.NoLabel + "] (click MessageMenu.OnNo)").Append('\n');
+        if (d != null)
+            foreach (var t in d.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+                sb.Append("  ").Append(t.transform.parent.name).Append('/').Append(t.name).Append(": ").Append(Flat(t.text)).Append('\n');
         // The dialog line shows MessageMenu; the texts are those of the menu under it.
         var top = menus.FirstOrDefault(m => !(m is MessageMenu));
         string texts = top == null ? "" : Texts(top);

@@ -26,7 +26,8 @@ public class InputMenu : PopUpDialogBoxMenu<InputMenu>
 
     public void OnConfirm()
     {
-        Answer(true);
+        if (gameObject.activeSelf)
+            Answer(true);
     }
 
     public void OnCancel()

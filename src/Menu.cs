@@ -16,11 +16,17 @@ public abstract class Menu : MonoBehaviour
 }
 
 /// <summary>
-/// A menu with one instance, set when it first wakes (menus are inactive until first shown).
+/// A menu with one instance, set when it first wakes; before that (menus are inactive until first
+/// shown) Instance finds it in the scene.
 /// </summary>
 public abstract class Menu<T> : Menu where T : Menu<T>
 {
-    public static T Instance { get; private set; }
+    private static T instance;
+    public static T Instance
+    {
+        get { return instance != null ? instance : (instance = FindObjectOfType<T>(true)); }
+        private set { instance = value; }
+    }
 
     protected virtual void Awake()
     {
@@ -29,13 +35,8 @@ public abstract class Menu<T> : Menu where T : Menu<T>
 
     protected virtual void OnDestroy()
     {
-        if (Instance == this)
-            Instance = null;
-    }
-
-    protected static T Find()
-    {
-        return Instance != null ? Instance : FindObjectOfType<T>(true);
+        if (instance == this)
+            instance = null;
     }
 
     /// <summary>

@@ -14,6 +14,9 @@ public class MessageMenu : PopUpDialogBoxMenu<MessageMenu>
         Title = title;
         Message = message;
         LockCancelAndBack = false;
+        // The offer dialogs show their offer's panel, prepared with its coins and price.
+        Linker.Link.SpecialOfferMenu.gameObject.SetActive(type == DialogBoxTypeEnum.SpecialOffer);
+        Linker.Link.OneTimeOfferMenu.gameObject.SetActive(type == DialogBoxTypeEnum.OneTimeOffer);
         switch (type)
         {
             case DialogBoxTypeEnum.Message:
@@ -42,13 +45,18 @@ public class MessageMenu : PopUpDialogBoxMenu<MessageMenu>
         NoLabel = no == null ? null : no.faConvert();
     }
 
+    /// <summary>
+    /// The buttons answer only while the dialog is shown.
+    /// </summary>
     public void OnYes()
     {
-        Answer(true);
+        if (gameObject.activeSelf)
+            Answer(true);
     }
 
     public void OnNo()
     {
-        Answer(false);
+        if (gameObject.activeSelf)
+            Answer(false);
     }
 }

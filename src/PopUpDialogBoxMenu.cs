@@ -13,7 +13,7 @@ public abstract class PopUpDialogBoxMenu<T> : Menu<T> where T : PopUpDialogBoxMe
 
     public static void InitAndShowMenu(Action<bool> callback)
     {
-        T menu = Find();
+        T menu = Instance;
         menu.Callback = callback;
         menu.ShowMenu();
     }

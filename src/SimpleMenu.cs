@@ -5,12 +5,12 @@ public abstract class SimpleMenu<T> : Menu<T> where T : SimpleMenu<T>
 {
     public static void Show()
     {
-        Open(Find());
+        Open(Instance);
     }
 
     public static void Hide()
     {
-        T menu = Find();
+        T menu = Instance;
         if (menu != null)
             MenuManager.Instance.CloseMenu(menu);
     }

@@ -97,13 +97,18 @@ internal class ArabicFixerTool
                 chars.Add(c);
 
         StringBuilder shaped = new StringBuilder();
+        // Digits of a format placeholder such as {0} stay Latin, so the fixed text can still be
+        // formatted (CampaignMenu formats its score label that way).
+        bool inPlaceholder = false;
         for (int i = 0; i < chars.Count; i++)
         {
             char c = chars[i];
             int letter = Find(Letters, c);
             if (letter < 0)
             {
-                if (useHinduNumbers && c >= '0' && c <= '9')
+                if (c == '{' || c == '}')
+                    inPlaceholder = c == '{';
+                if (useHinduNumbers && !inPlaceholder && c >= '0' && c <= '9')
                     c = (char)(c - '0' + 0x06F0);
                 if (c != '\0')
                     shaped.Append(c);
