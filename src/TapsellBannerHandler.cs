@@ -1,3 +1,4 @@
+using TapsellPlusSDK;
 using UnityEngine;
 
 /// <summary>
@@ -14,5 +15,16 @@ public class TapsellBannerHandler : MonoBehaviour {
     {
         Ads = ads;
         Ts = ts;
+        // The main menu's banner button gets a native banner when its stage is on.
+        AdsStageOption stage = ads.stg.navbn.ma;
+        if (stage != null && stage.st == 1)
+        {
+            TapsellPlus.requestNativeBanner(stage.id, (TapsellNativeBannerAd ad) =>
+            {
+                NativeBannerHandler banner = FindObjectOfType<NativeBannerHandler>(true);
+                banner.Ad = ad;
+                banner.GetComponent<BannerBtnAnimation>().Prepare(true, ad.getIcon());
+            }, (TapsellError error) => { });
+        }
     }
 }

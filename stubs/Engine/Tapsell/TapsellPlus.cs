@@ -56,6 +56,26 @@ namespace TapsellPlusSDK
             });
         }
 
+        // A native banner: blank art and its texts, or no fill.
+        public static void requestNativeBanner(string zoneId, Action<TapsellNativeBannerAd> onAdReady, Action<TapsellError> onError)
+        {
+            OutsideEffects.Record("ad", "request native " + zoneId);
+            bool fill = !NoFill;
+            PlayerLoop.FrameActions.Add(() =>
+            {
+                if (!fill)
+                {
+                    onError(new TapsellError("No ad available for zone " + zoneId));
+                    return;
+                }
+                onAdReady(new TapsellNativeBannerAd
+                {
+                    adId = "ad-" + (++lastId), icon = new Texture2D(), landscapeBannerImage = new Texture2D(),
+                    title = "Ad title", description = "Ad description", callToAction = "Open"
+                });
+            });
+        }
+
         public static void showAd(string adId, Action<string> onOpened, Action<string> onClosed, Action<string> onRewarded, Action<TapsellError> onError)
         {
             if (adId == null || !Ready.Remove(adId))
