@@ -316,7 +316,11 @@ public static class SceneBuilder
         }
         var c = Child(name, at).AddComponent(type);
         if (c is Button)
+        {
+            // A button's own Image is its target graphic (Button.image).
+            c.gameObject.AddComponent<Image>();
             Child(name + "Label", c.transform).AddComponent<Text>();
+        }
         if (type.Assembly == Game)
             todo.Enqueue(c);
         return c;

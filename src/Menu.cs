@@ -40,11 +40,11 @@ public abstract class Menu<T> : Menu where T : Menu<T>
     }
 
     /// <summary>
-    /// Activates the menu (so it wakes and Instance is set) and puts it on top of the stack.
+    /// Puts the menu on top of the stack, then activates it (so it wakes), so that what it opens as
+    /// it wakes shows over it.
     /// </summary>
     protected static void Open(T menu)
     {
-        menu.gameObject.SetActive(true);
         Instance = menu;
         MenuManager.Instance.OpenMenu(menu);
     }

@@ -3,6 +3,7 @@
 // FE70-FEFF), not from the plugin's source.
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// Shapes one line of Arabic or Persian text into presentation forms (isolated, final, initial,
@@ -82,6 +83,8 @@ internal class ArabicFixerTool
         return char.IsLetterOrDigit(c) && !IsRtl(c);
     }
 
+    static readonly Regex Placeholder = new Regex(@"\G\{\d+\}");
+
     static char Mirror(char c)
     {
         const string pairs = "()[]{}<>«»";
@@ -153,6 +156,13 @@ internal class ArabicFixerTool
                         end = j;
                 units.Add(s.Substring(i, end - i + 1));
                 i = end + 1;
+            }
+            else if (Placeholder.Match(s, i).Success)
+            {
+                // A format placeholder such as {0} stays as it is.
+                string placeholder = Placeholder.Match(s, i).Value;
+                units.Add(placeholder);
+                i += placeholder.Length;
             }
             else
             {
