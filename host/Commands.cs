@@ -287,8 +287,8 @@ public static class Commands
         var bar = UnityEngine.Object.FindObjectOfType<TopBarHandler>();
         var sound = SoundManager.Manager;
         if (bar != null && sound != null)
-            sb.Append("top bar:").Append(bar.SettingBtn.gameObject.activeInHierarchy ? " settings" : "")
-                .Append(bar.ShopBtn.gameObject.activeInHierarchy ? bar.ShopBtn.interactable ? " shop" : " shop(off)" : "")
+            sb.Append("top bar:").Append(bar.SettingBtn.gameObject.activeInHierarchy ? bar.SettingBtn.enabled ? " settings" : " settings(off)" : "")
+                .Append(bar.ShopBtn.gameObject.activeInHierarchy ? bar.ShopBtn.interactable && bar.ShopBtn.enabled ? " shop" : " shop(off)" : "")
                 .Append(sound.MusicCurrentMuteState ? ", music off" : ", music on").Append(sound.SoundCurrentMuteState ? ", sounds off\n" : ", sounds on\n");
         if (GameManager.Profile != null)
             sb.Append("coins: ").Append(GameManager.Profile.Wallet.Coin).Append('\n');
@@ -342,6 +342,11 @@ public static class Commands
             .SelectMany(c => c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => Shown(f.GetValue(c))).Select(f => f.Name)).Distinct();
         if (shown.Any())
             sb.Append("  shown: ").Append(string.Join(", ", shown)).Append('\n');
+        // The tinted images of the menu's image rows (such as the onboarding pager's current page).
+        var marked = menu.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.FieldType == typeof(Image[]))
+            .SelectMany(f => ((Image[])f.GetValue(menu) ?? new Image[0]).Select((img, i) => img != null && !img.color.Equals(Color.white) ? f.Name + i : null)).Where(n => n != null);
+        if (marked.Any())
+            sb.Append("  marked: ").Append(string.Join(", ", marked)).Append('\n');
         var actions = menu.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
             .Where(m => !m.IsSpecialName && m.GetBaseDefinition() == m).Select(m => m.Name).Distinct();
         if (actions.Any())

@@ -26,7 +26,6 @@ public static class BackupHandler
         ProfileAPI.OnRegister(response, false);
         Linker.Link.Coin.OnCoinValueChange(0, GameManager.Profile.Wallet.Coin);
         PlayerPrefs.Save();
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Profile:Restore:v" + Application.version);
         Linker.Link.DialogBox.Show("اطلاعات شما با موفقیت بازیابی شد.".faConvert());
     }
 
@@ -38,6 +37,5 @@ public static class BackupHandler
         GameManager.Profile.NewOnline = new UserInfoResponseModel();
         ProfileHelper.SaveNewOnline();
         PlayerPrefs.Save();
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Profile:LogOut:" + from + ":v" + Application.version);
     }
 }

@@ -424,7 +424,7 @@ public sealed class GameServerApp : IDisposable
     }
 
     // SpecialOfferClass for a pack item id; ty is the PurchaseTypeEnum value, et the expiry (a duration
-    // for the new-user offer).
+    // for the new-user offer), ln the reminders' lead times (an hour and ten minutes before the end).
     object Offer(string item, int ty, long now)
     {
         var pack = Packs.FirstOrDefault(p => p[0] == item);
@@ -438,7 +438,7 @@ public sealed class GameServerApp : IDisposable
             cc = pack[2],
             pr = pack[3],
             ty,
-            ln = new int[0],
+            ln = new[] { 3600, 600 },
             ot = pack[1].Contains("_spo_") ? 1 : 0
         };
     }

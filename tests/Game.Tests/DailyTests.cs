@@ -63,8 +63,10 @@ public class DailyTests : GameTest
         Run("click DcCalendarMenu.PlayTodayEventBtn");
         Assert.StartsWith("شما مراحل امروز را با موفقیت".faConvert(), Dialog);
         Run("click MessageMenu.OnYes");
+        Assert.False(Get<TopBarHandler>().ShopBtn.gameObject.activeSelf);
         Run("back");
         Assert.IsType<MainMenu>(Top);
+        Assert.True(Get<TopBarHandler>().ShopBtn.gameObject.activeSelf);
     }
 
     [Theory]
