@@ -41,16 +41,8 @@ namespace TapsellPlusSDK
 
         public static void requestRewardedVideo(string zoneId, Action<string> onAdReady, Action<TapsellError> onError)
         {
-            OutsideEffects.Record("ad", "request " + zoneId);
-            bool fill = !NoFill;
-            PlayerLoop.FrameActions.Add(() =>
+            Request("request " + zoneId, zoneId, onError, adId =>
             {
-                if (!fill)
-                {
-                    onError(new TapsellError("No ad available for zone " + zoneId));
-                    return;
-                }
-                var adId = "ad-" + (++lastId);
                 Ready.Add(adId);
                 onAdReady(adId);
             });
@@ -59,20 +51,24 @@ namespace TapsellPlusSDK
         // A native banner: blank art and its texts, or no fill.
         public static void requestNativeBanner(string zoneId, Action<TapsellNativeBannerAd> onAdReady, Action<TapsellError> onError)
         {
-            OutsideEffects.Record("ad", "request native " + zoneId);
-            bool fill = !NoFill;
+            Request("request native " + zoneId, zoneId, onError, adId => onAdReady(new TapsellNativeBannerAd
+            {
+                adId = adId, icon = new Texture2D(), landscapeBannerImage = new Texture2D(),
+                title = "Ad title", description = "Ad description", callToAction = "Open"
+            }));
+        }
+
+        // A request fills on the next frame with a fresh ad id, unless NoFill says otherwise.
+        static void Request(string effect, string zoneId, Action<TapsellError> onError, Action<string> fill)
+        {
+            OutsideEffects.Record("ad", effect);
+            bool filled = !NoFill;
             PlayerLoop.FrameActions.Add(() =>
             {
-                if (!fill)
-                {
+                if (filled)
+                    fill("ad-" + (++lastId));
+                else
                     onError(new TapsellError("No ad available for zone " + zoneId));
-                    return;
-                }
-                onAdReady(new TapsellNativeBannerAd
-                {
-                    adId = "ad-" + (++lastId), icon = new Texture2D(), landscapeBannerImage = new Texture2D(),
-                    title = "Ad title", description = "Ad description", callToAction = "Open"
-                });
             });
         }
 
