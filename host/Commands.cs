@@ -31,7 +31,7 @@ public static class Commands
             switch (w[0])
             {
                 case "click": result = Click(w); break;
-                case "type": Field(w).text = string.Join(" ", w.Skip(2)); break;
+                case "type": Type(w); break;
                 case "back": MenuManager.Instance.BackPress(); break;
                 case "pause": PlayerLoop.SetPaused(true); break;
                 case "resume": PlayerLoop.SetPaused(false); break;
@@ -89,17 +89,25 @@ public static class Commands
             + string.Join(", ", methods[0].GetParameters().Select(p => p.ParameterType.Name + " " + p.Name)) + ")");
     }
 
-    static InputField Field(List<string> w)
+    /// <summary>Fills the input field; a field of another type (such as the flag the unwritten word
+    /// play sets at a level's end, LevelManager.LevelFinished) takes the value.</summary>
+    static void Type(List<string> w)
     {
         int dot = w.Count < 2 ? -1 : w[1].LastIndexOf('.');
         if (dot < 0)
             throw new ArgumentException("type Type.Field text");
         var type = FindType(w[1].Substring(0, dot), true);
-        var field = type.GetField(w[1].Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.FlattenHierarchy);
-        var input = field == null ? null : field.GetValue(FindComponent(type)) as InputField;
-        if (input == null)
-            throw new ArgumentException(w[1] + " is no InputField");
-        return input;
+        var field = type.GetField(w[1].Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+        if (field == null)
+            throw new ArgumentException("no field " + w[1]);
+        object target = field.IsStatic ? null : FindComponent(type), value;
+        string text = string.Join(" ", w.Skip(2));
+        if (field.GetValue(target) is InputField input)
+            input.text = text;
+        else if (TryConvert(text, field.FieldType, out value))
+            field.SetValue(target, value);
+        else
+            throw new ArgumentException(text + " is no " + field.FieldType.Name);
     }
 
     /// <summary>Pointer at x1, begin drag, pointer at x2, drag, end drag; without a type, on the
