@@ -401,6 +401,14 @@ public sealed class GameServerApp : IDisposable
         return u;
     }
 
+    // The invites in cycles of five steps; every step is reported as new (temp_step), with its coins.
+    object InviteSteps(int invites)
+    {
+        var cycle = Enumerable.Range(0, invites / 5 + 1).Select(c => Math.Min(5, invites - 5 * c))
+            .Select(step => new { step, temp_step = step, gift = step * Setting("inviteGift", 100) }).ToList();
+        return new { cycle, stop = false };
+    }
+
     // UserInfoResponseModel
     object Info(User u, bool isNew, int gift, bool withBackup = false)
     {
@@ -418,7 +426,7 @@ public sealed class GameServerApp : IDisposable
             is_suspend = false,
             backup = withBackup ? u.Backup : null,
             email_profile = u.Email != null,
-            vas_invite_status = new { cycle = new object[0], stop = false },
+            vas_invite_status = InviteSteps(users.Count(x => x.InvitedBy == u.Id)),
             offers = isNew ? Offer(cfg["newUserOffer"], 5, 0) : null
         };
     }
