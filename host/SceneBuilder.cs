@@ -16,7 +16,7 @@ public static class SceneBuilder
 {
     public const float FrameTime = 1f / 30f;
     /// <summary>Simulated seconds with no request in flight after which the screen counts as settled.</summary>
-    public static float IdleSeconds = 3f;
+    const float IdleSeconds = 3f;
     const int DefaultCount = 5;
 
     static readonly Assembly Game = typeof(GameManager).Assembly;

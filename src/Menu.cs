@@ -38,14 +38,4 @@ public abstract class Menu<T> : Menu where T : Menu<T>
         if (instance == this)
             instance = null;
     }
-
-    /// <summary>
-    /// Puts the menu on top of the stack, then activates it (so it wakes), so that what it opens as
-    /// it wakes shows over it.
-    /// </summary>
-    protected static void Open(T menu)
-    {
-        Instance = menu;
-        MenuManager.Instance.OpenMenu(menu);
-    }
 }

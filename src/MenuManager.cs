@@ -34,7 +34,8 @@ public class MenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts the menu on top (moving it there if already open); a full-screen menu hides those under it.
+    /// Puts the menu on top (moving it there if already open), then activates it, so that what it opens
+    /// as it wakes shows over it; a full-screen menu hides those under it.
     /// </summary>
     public void OpenMenu(Menu menu)
     {

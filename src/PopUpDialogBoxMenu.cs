@@ -20,7 +20,7 @@ public abstract class PopUpDialogBoxMenu<T> : Menu<T> where T : PopUpDialogBoxMe
 
     public void ShowMenu()
     {
-        Open((T)this);
+        MenuManager.Instance.OpenMenu(this);
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ public abstract class SimpleMenu<T> : Menu<T> where T : SimpleMenu<T>
 {
     public static void Show()
     {
-        Open(Instance);
+        MenuManager.Instance.OpenMenu(Instance);
     }
 
     public static void Hide()

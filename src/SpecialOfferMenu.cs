@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The special offer's panel: its coins and price, and the buy button.
+/// The special offer's panel: its coins and price; the offer dialog's buttons buy it or go on.
 /// </summary>
 public class SpecialOfferMenu : MonoBehaviour {
 
@@ -13,10 +13,5 @@ public class SpecialOfferMenu : MonoBehaviour {
     {
         CoinLabel.text = cc;
         PriceLabel.text = pr;
-    }
-
-    public void BuyBtnClick()
-    {
-        SoomlaAccess.BuyItem(Linker.Link.SpecialOfferHandler.Offer.id, PurchaseTypeEnum.SpecialOffer);
     }
 }

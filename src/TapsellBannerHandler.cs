@@ -2,19 +2,16 @@ using TapsellPlusSDK;
 using UnityEngine;
 
 /// <summary>
-/// Native banner settings of the ads config (the navbn stages) and the server time they came with.
+/// Native banner settings of the ads config (the navbn stages).
 /// </summary>
 public class TapsellBannerHandler : MonoBehaviour {
 
     [HideInInspector]
     public AdsInfoClass Ads;
-    [HideInInspector]
-    public double Ts;
 
     public void Init(AdsInfoClass ads, double ts)
     {
         Ads = ads;
-        Ts = ts;
         // The main menu's banner button gets a native banner when its stage is on.
         AdsStageOption stage = ads.stg.navbn.ma;
         if (stage != null && stage.st == 1)

@@ -14,14 +14,14 @@ public sealed class GameServerApp : IDisposable
 {
     public sealed class User
     {
-        public string Id, Token, Device, Model, InviteCode, Email, Backup, InvitedBy, OldId;
+        public string Id, Token, Device, InviteCode, Email, Backup, InvitedBy;
         public int PendingGift;
         public List<string> UsedGifts = new List<string>();
     }
 
     public sealed class Payment
     {
-        public string UserId, ItemId, Type, Version;
+        public string UserId, ItemId;
         public bool Paid, Delivered;
     }
 
@@ -62,7 +62,6 @@ public sealed class GameServerApp : IDisposable
     public string Url { get; private set; }
     public IReadOnlyList<string> Requests { get { lock (sync) return requests.ToList(); } }
     public IReadOnlyList<User> Users { get { lock (sync) return users.ToList(); } }
-    public IReadOnlyList<Payment> Payments { get { lock (sync) return payments.ToList(); } }
 
     /// <summary>Starts listening on url (loopback only; port 0 picks a free port) and returns once it listens.
     /// settings are command-line style: "--iapStatus", "0", "--expired", "1.7", ...</summary>
@@ -291,7 +290,6 @@ public sealed class GameServerApp : IDisposable
                     var acc = users.Find(x => x.Email == email);
                     // Signing in moves the account to this device; the old device's token stops working.
                     acc.Device = device;
-                    acc.Model = r["dm"];
                     acc.Token = Guid.NewGuid().ToString("N");
                     return Json(200, Info(acc, false, 0, true));
                 }
@@ -313,7 +311,7 @@ public sealed class GameServerApp : IDisposable
                     var buyer = users.Find(x => x.Id == r["ui"]);
                     if (buyer == null)
                         return Page(404, "Unknown user.");
-                    payments.Add(new Payment { UserId = buyer.Id, ItemId = r["itemId"], Type = r["pt"], Version = r["ver"] });
+                    payments.Add(new Payment { UserId = buyer.Id, ItemId = r["itemId"] });
                     return Page(200, "Payment " + payments.Count + " for " + r["itemId"] + " is pending (payment stand-in: nothing is charged).");
                 }
                 if (r["order"] == "verify")
@@ -393,9 +391,7 @@ public sealed class GameServerApp : IDisposable
             Id = Guid.NewGuid().ToString("N").Substring(0, 24),
             Token = Guid.NewGuid().ToString("N"),
             Device = r["device_id"],
-            Model = r["dm"],
-            InviteCode = code,
-            OldId = r["old_user_id"]
+            InviteCode = code
         };
         users.Add(u);
         return u;

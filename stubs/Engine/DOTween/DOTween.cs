@@ -12,7 +12,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, InExpo, OutExpo, InBack, OutBack, OutBounce }
+    public enum Ease { Linear, OutQuad, InExpo, InBack, OutBack, OutBounce }
 
     public enum LoopType { Restart, Yoyo }
 
@@ -59,10 +59,7 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return k;
-                case Ease.InQuad: return k * k;
-                case Ease.InOutQuad: return k < 0.5f ? 2 * k * k : 1 - 2 * (1 - k) * (1 - k);
                 case Ease.InExpo: return k <= 0 ? 0 : (float)Math.Pow(2, 10 * (k - 1));
-                case Ease.OutExpo: return k >= 1 ? 1 : 1 - (float)Math.Pow(2, -10 * k);
                 case Ease.InBack: return k * k * ((s + 1) * k - s);
                 case Ease.OutBack: k -= 1; return k * k * ((s + 1) * k + s) + 1;
                 case Ease.OutBounce:

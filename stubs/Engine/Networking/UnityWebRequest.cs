@@ -48,7 +48,7 @@ namespace UnityEngine.Networking
         {
             if (operation != null)
                 return operation;
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
             Task = System.Threading.Tasks.Task.Run(() => Fetch(cancel.Token));
             lock (PlayerLoop.Requests)
@@ -135,10 +135,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class DownloadHandler
     {

@@ -1,5 +1,5 @@
 // Stand-in for the Simple Android Notifications plugin (namespace Assets.SimpleAndroidNotifications):
-// scheduling and cancelling are recorded as "notification" outside effects.
+// scheduling is recorded as a "notification" outside effect.
 using System;
 using UnityEngine;
 
@@ -16,7 +16,5 @@ namespace Assets.SimpleAndroidNotifications
             OutsideEffects.Record("notification", "#" + id + " in " + (int)delay.TotalSeconds + "s: " + title + " | " + message);
             return id;
         }
-
-        public static void CancelAll() { OutsideEffects.Record("notification", "cancel all"); }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Soomla store SDK types (namespace Soomla.Store) that the game's store assets
-// are declared with. They only hold the declared items; no store or billing runs here.
+// are declared with. They only hold the declared items' ids; no store or billing runs here.
 namespace Soomla.Store
 {
     public interface IStoreAssets
@@ -15,24 +15,15 @@ namespace Soomla.Store
 
     public class PurchaseWithMarket : PurchaseType
     {
-        public string ProductId;
-        public double Price;
-
-        public PurchaseWithMarket(string productId, double price)
-        {
-            ProductId = productId;
-            Price = price;
-        }
+        public PurchaseWithMarket(string productId, double price) { }
     }
 
     public abstract class VirtualItem
     {
-        public string Name, Description, ItemId;
+        public string ItemId;
 
         protected VirtualItem(string name, string description, string itemId)
         {
-            Name = name;
-            Description = description;
             ItemId = itemId;
         }
     }
@@ -44,17 +35,8 @@ namespace Soomla.Store
 
     public class VirtualCurrencyPack : VirtualItem
     {
-        public int CurrencyAmount;
-        public string CurrencyItemId;
-        public PurchaseType PurchaseType;
-
         public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
-            : base(name, description, itemId)
-        {
-            CurrencyAmount = currencyAmount;
-            CurrencyItemId = currencyItemId;
-            PurchaseType = purchaseType;
-        }
+            : base(name, description, itemId) { }
     }
 
     public abstract class VirtualGood : VirtualItem

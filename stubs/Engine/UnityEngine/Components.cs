@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's AudioSource, ParticleSystem, Animator, Animation and Camera. Nothing
-// plays or draws: each keeps what it was asked to play, so the host and tests can read it.
+// plays or draws: Animator and Animation keep what they were asked to play, so tests can read it.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -8,19 +8,14 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float volume { get; set; } = 1;
         public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
-        // The last clip given to PlayOneShot (stand-in only).
-        public AudioClip lastOneShot;
 
-        public void Play() { isPlaying = clip != null; }
-        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
+        public void Play() { }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class Animator : Behaviour

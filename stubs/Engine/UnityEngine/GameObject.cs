@@ -203,7 +203,7 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
         public Quaternion rotation { get; set; } = Quaternion.identity;
 
-        public Transform parent { get { return parentT; } set { SetParent(value); } }
+        public Transform parent { get { return parentT; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
@@ -243,8 +243,6 @@ namespace UnityEngine
     {
         public enum Axis { Horizontal, Vertical }
 
-        internal readonly float[] size = new float[2];
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) { this.size[(int)axis] = size; }
+        public void SetSizeWithCurrentAnchors(Axis axis, float size) { }
     }
 }
