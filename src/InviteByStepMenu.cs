@@ -46,10 +46,7 @@ public class InviteByStepMenu : PopUpDialogBoxMenu<InviteByStepMenu>
             Linker.Link.InviteMg.InviteByStepResult.cycle[i].temp_step =
                 Mathf.Clamp(Linker.Link.InviteMg.InviteByStepResult.cycle[i].temp_step, 0, StepIconsParent.childCount);
         }
-    }
 
-    void Start()
-    {
         Prepare();
     }
 

@@ -122,6 +122,8 @@ public class ScreenTests : GameTest
     public void J31_InviteByStepGiftMessage()
     {
         StartNew();
+        Run("click InviteByStepMenu.InitAndShowMenu -");
+        Run("back");
         SetCycles(new InviteByStepInfoClass { step = 3, temp_step = 1, gift = 50 });
         Run("click InviteByStepMenu.InitAndShowMenu -");
         var m = Get<InviteByStepMenu>();
