@@ -122,7 +122,7 @@ public static class SceneBuilder
         Menu<InvitionMenu>(u);
         var main = Menu<MainMenu>(u);
         Add<TweenerBtn>("PlayBtn", main.transform).Loop = true;
-        Add<BannerBtnAnimation>("BannerBtn", main.transform).gameObject.AddComponent<NativeBannerHandler>();
+        Add<BannerBtnAnimation>("BannerBtn", main.transform, false).gameObject.AddComponent<NativeBannerHandler>();
         offers.SpMenuTimer = Add<TimerLabelHandler>("SpecialOfferTimer", main.transform);
         Add<PlusCharacter>("PlusCharacter", Menu<AmirzaPlusMainMenu>(u).transform);
         BuildMap(u);

@@ -17,5 +17,6 @@ public class NativeBannerHandler : MonoBehaviour {
     public void OnCloseBannerMenu()
     {
         Ad = null;
+        GetComponent<BannerBtnAnimation>().Prepare(false, null);
     }
 }

@@ -76,6 +76,11 @@ namespace DTA
         /// Unix seconds until which rewarded videos stay locked.
         /// </summary>
         public double UnlockAdsTimestamp;
+        /// <summary>
+        /// The ads day of the last seen video and the count of videos seen on it.
+        /// </summary>
+        public int SeenAdsDay;
+        public int SeenAdsCount;
     }
 
     [Serializable]

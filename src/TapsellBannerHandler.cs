@@ -12,12 +12,15 @@ public class TapsellBannerHandler : MonoBehaviour {
     public void Init(AdsInfoClass ads, double ts)
     {
         Ads = ads;
-        // The main menu's banner button gets a native banner when its stage is on.
+        // The main menu's banner button gets a native banner when its stage is on and the ad is
+        // complete.
         AdsStageOption stage = ads.stg.navbn.ma;
         if (stage != null && stage.st == 1)
         {
             TapsellPlus.requestNativeBanner(stage.id, (TapsellNativeBannerAd ad) =>
             {
+                if (!Menu<BannerMenu>.Instance.CheckAd(ad))
+                    return;
                 NativeBannerHandler banner = FindObjectOfType<NativeBannerHandler>(true);
                 banner.Ad = ad;
                 banner.GetComponent<BannerBtnAnimation>().Prepare(true, ad.getIcon());

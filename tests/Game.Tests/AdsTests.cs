@@ -49,8 +49,11 @@ public class AdsTests : GameTest
     [Fact]
     public void J25_OverLimitLocksWithCountdown()
     {
-        var btn = OpenDailyReward("--adsLimit", "2");
+        OpenDailyReward("--adsLimit", "2");
         Run("click VideoAdsBtnHandler.OnVideoAdClick");
+        Restart();
+        Run("click DailyRewardMenu.InitAndShowMenu -");
+        var btn = Get<VideoAdsBtnHandler>();
         Run("click VideoAdsBtnHandler.OnVideoAdClick");
         int before = Coins;
         Run("click VideoAdsBtnHandler.OnVideoAdClick");
@@ -72,26 +75,33 @@ public class AdsTests : GameTest
         StartNew();
         var handler = Get<NativeBannerHandler>();
         var menu = Get<BannerMenu>();
-        var ad = new TapsellNativeBannerAd { adId = "x", title = "عنوان", description = "d", callToAction = "باز کن" };
-        Assert.False(menu.CheckAd(ad));
-        Assert.Contains("design tapsell:nativeBanner:noIcon:id_x:v1.8", GameAnalyticsSDK.GameAnalytics.Events);
-        ad.icon = new Texture2D();
-        Assert.False(menu.CheckAd(ad));
-        Assert.Contains("design tapsell:nativeBanner:noBanner:id_x:v1.8", GameAnalyticsSDK.GameAnalytics.Events);
-        ad.portraitBannerImage = new Texture2D();
-        Assert.True(menu.CheckAd(ad));
-        handler.Ad = ad;
-        menu.InitAndShow(handler);
+        Assert.True(handler.gameObject.activeSelf);
+        var ad = handler.Ad;
+        Run("click BannerMenu.InitAndShow BannerBtn");
         Assert.IsType<BannerMenu>(Top);
-        Assert.Equal(Fa("عنوان"), menu.Title.text);
-        Assert.Equal(Fa("باز کن"), menu.BtnLabel.text);
-        Assert.Same(ad.portraitBannerImage, menu.Banner.texture);
+        Assert.Equal(Fa("Ad title"), menu.Title.text);
+        Assert.Same(ad.landscapeBannerImage, menu.Banner.texture);
         Assert.Same(ad.icon, menu.Icon.texture);
-        Assert.Equal(470, menu.CloseBtn.localPosition.y, 3);
+        Assert.Equal(295, menu.CloseBtn.localPosition.y, 3);
         Run("click BannerMenu.OnBannerClick");
-        Assert.Contains("design tapsell:nativeBanner:click:id_x:v1.8", GameAnalyticsSDK.GameAnalytics.Events);
+        Assert.Contains("design tapsell:nativeBanner:click:id_" + ad.adId + ":v1.8", GameAnalyticsSDK.GameAnalytics.Events);
         Run("back");
         Assert.Null(handler.Ad);
+        Assert.False(handler.gameObject.activeSelf);
         Assert.IsType<MainMenu>(Top);
+    }
+
+    [Fact]
+    public void J26_IncompleteAdsRefused()
+    {
+        Start(() => TapsellPlus.NoImages = true);
+        Assert.Contains(GameAnalyticsSDK.GameAnalytics.Events, e => e.StartsWith("design tapsell:nativeBanner:noIcon:id_ad-"));
+        Assert.Null(Get<NativeBannerHandler>().Ad);
+        Assert.False(Get<NativeBannerHandler>().gameObject.activeSelf);
+        var ad = new TapsellNativeBannerAd { icon = new Texture2D() };
+        Assert.False(Get<BannerMenu>().CheckAd(ad));
+        Assert.Contains("design tapsell:nativeBanner:noBanner:id_notSet:v1.8", GameAnalyticsSDK.GameAnalytics.Events);
+        ad.portraitBannerImage = new Texture2D();
+        Assert.True(Get<BannerMenu>().CheckAd(ad));
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for the TapsellPlus ad SDK (namespace TapsellPlusSDK). Every rewarded-video request is
-// filled with a fresh ad id on the next frame unless NoFill is set; a shown ad opens, rewards
-// (unless CloseBeforeReward) and closes, a frame apart. Requests and shows are recorded as "ad".
+// Stand-in for the TapsellPlus ad SDK (namespace TapsellPlusSDK). Every rewarded-video or native
+// banner request is filled with a fresh ad id on the next frame unless NoFill is set (a banner
+// without images with NoImages); a shown ad opens, rewards (unless CloseBeforeReward) and closes,
+// a frame apart. Requests and shows are recorded as "ad".
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,9 +33,11 @@ namespace TapsellPlusSDK
 
     public class TapsellPlus
     {
-        // Test switches: no ad fills a request; a shown ad closes before its reward.
+        // Test switches: no ad fills a request; a shown ad closes before its reward; a native
+        // banner comes without its images.
         public static bool NoFill;
         public static bool CloseBeforeReward;
+        public static bool NoImages;
 
         static int lastId;
         static readonly HashSet<string> Ready = new HashSet<string>();
@@ -48,12 +51,13 @@ namespace TapsellPlusSDK
             });
         }
 
-        // A native banner: blank art and its texts, or no fill.
+        // A native banner: blank art (none with NoImages) and its texts, or no fill.
         public static void requestNativeBanner(string zoneId, Action<TapsellNativeBannerAd> onAdReady, Action<TapsellError> onError)
         {
+            bool images = !NoImages;
             Request("request native " + zoneId, zoneId, onError, adId => onAdReady(new TapsellNativeBannerAd
             {
-                adId = adId, icon = new Texture2D(), landscapeBannerImage = new Texture2D(),
+                adId = adId, icon = images ? new Texture2D() : null, landscapeBannerImage = images ? new Texture2D() : null,
                 title = "Ad title", description = "Ad description", callToAction = "Open"
             }));
         }

@@ -96,6 +96,7 @@ namespace UnityEngine
             GameAnalyticsSDK.GameAnalytics.Events.Clear();
             TapsellPlusSDK.TapsellPlus.NoFill = false;
             TapsellPlusSDK.TapsellPlus.CloseBeforeReward = false;
+            TapsellPlusSDK.TapsellPlus.NoImages = false;
         }
 
         static List<MonoBehaviour> Behaviours()
