@@ -71,9 +71,8 @@ public class ButtonOnSeasonPanel : MonoBehaviour
         numberLvl.enabled = true;
         enableLvl = true;
         Current = true;
-        // DOTween.KillAll stops every tween in the game, not only this button's, before the glow
-        // restarts.
-        DOTween.KillAll();
+        // Only this button's tweens stop before the glow restarts.
+        transform.DOKill();
         StopAllCoroutines();
         StartCoroutine(GlowCurrentLevel());
 

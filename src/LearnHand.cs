@@ -103,7 +103,8 @@ public class LearnHand : MonoBehaviour
 
     public void Close()
     {
-        DOTween.KillAll();  
+        Trans.DOKill();
+        Img.DOKill();
         Img.color = new Color(255, 255, 255, 0);
         gameObject.SetActive(false);
     }

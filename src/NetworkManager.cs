@@ -281,8 +281,8 @@ public class NetworkManager : MonoBehaviour {
     {
         if (Linker.Link.DailyReward.DailyRewardExist(result.ts))
         {
-            // Reads result.ads.stg without a null check, so this path needs ads in the reply.
-            Linker.Link.DailyReward.VideoAdsActive = result.ads.stg.vid.dr.st == 1;
+            // A reply without ads leaves the daily reward's video off.
+            Linker.Link.DailyReward.VideoAdsActive = result.ads != null && result.ads.stg.vid.dr.st == 1;
             Linker.Link.Message.AddDailyRewardMessage();
         }
 

@@ -83,6 +83,7 @@ public class NewServerAccess : MonoBehaviour {
         T result = default(T);
         ResponseErrorClass err = null;
         string text = request.downloadHandler.text;
+        request.Dispose();
         if (status.OkStatus && !status.HttpError)
         {
             try

@@ -18,7 +18,7 @@ public class OldProfileHelper : MonoBehaviour
         var mcsError = string.Empty;
         var exist = File.Exists(ProfilePath);
 
-        var persistentDataPath = Application.persistentDataPath + "UserProfile.up";
+        var persistentDataPath = Application.persistentDataPath + "/UserProfile.up";
         var persistentFileExist = File.Exists(persistentDataPath);
 
         if (exist || persistentFileExist)

@@ -299,7 +299,7 @@ public class ProfileMenu : PopUpDialogBoxMenu<ProfileMenu>
                 identifier = spltSring[0];
             }
 
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent(string.Format("gift:token:{1}:{1}:v{0}", Application.version, GiftTokenInput.text, identifier));
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent(string.Format("gift:token:{2}:{1}:v{0}", Application.version, GiftTokenInput.text, identifier));
         }
         else if (status.ResponseCode == 403 && err != null)
         {

@@ -64,6 +64,8 @@ public class ServerAccess : MonoBehaviour
             httpError = true;
         }
 
+        request.Dispose();
+
         // The panel is hidden before the callback so a callback that shows it again is not undone.
         if (showLoading)
         {
@@ -103,10 +105,9 @@ public class ServerAccess : MonoBehaviour
             yield return null;
         }
 
-        // On timeout the request is dropped without aborting it, and the callback still runs with
-        // httpError true.
+        // On timeout the request is aborted, and the callback still runs with httpError true.
         if (httpError)
-            request = null;
+            request.Abort();
         else if (request.error != null)
             httpError = true;
         else if (request.responseCode == 200)
@@ -117,7 +118,7 @@ public class ServerAccess : MonoBehaviour
         else
             httpError = true;
 
-
+        request.Dispose();
 
         callBack(result, status, httpError);
     }

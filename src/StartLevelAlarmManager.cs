@@ -130,15 +130,16 @@ public class StartLevelAlarmManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// The callback is cleared after it runs, so each one fires once. A CallBack set from inside
-    /// the callback is also cleared.
+    /// The callback is cleared before it runs, so each one fires once. A CallBack set from inside
+    /// the callback is kept for its own flow.
     /// </summary>
     public void OnFinish()
     {
         if (null != CallBack)
         {
-            CallBack();
+            Action callBack = CallBack;
             CallBack = null;
+            callBack();
         }
     }
     #endregion

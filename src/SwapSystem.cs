@@ -27,6 +27,8 @@ public class SwapSystem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDr
 
     public void OnBeginDrag(PointerEventData eventData)
     {
+        // Reset even while the panel slides, so a drag ignored then ends with no season change.
+        Xamount = 0;
         if (!Menu<LevelMenu>.Instance.AnimateRun)
         {
 
@@ -37,10 +39,7 @@ public class SwapSystem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDr
 
 
             screenPointSwap = Camera.main.WorldToScreenPoint(SwapPos.position);
-            // This uses the Scroll screen point's y and z rather than those of SwapPos.
-            offsetSwap = SwapPos.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, screenPoint.y, screenPoint.z));
-
-            Xamount = 0;
+            offsetSwap = SwapPos.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, screenPointSwap.y, screenPointSwap.z));
         }
     }
 

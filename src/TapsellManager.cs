@@ -115,9 +115,9 @@ public class TapsellManager : MonoBehaviour
             (TapsellError error) =>
             {
                 Debug.Log("SHOW AD CALLBACK: OnError : " + error.message);
-                // In the format, {0} is the app version and {1} is the error; the message part is
+                // In the format, {0} is the app version, {1} is the error and {2} the message part,
                 // capped at 12 characters.
-                GameAnalytics.NewDesignEvent(string.Format("newTapsell:STD_Banner:AdResultErr:err_" + error.message.Substring(0, Mathf.Min(12, error.message.Length)) + ":err_{1}:v{0}", Application.version, error));
+                GameAnalytics.NewDesignEvent(string.Format("newTapsell:STD_Banner:AdResultErr:err_{2}:err_{1}:v{0}", Application.version, error, error.message.Substring(0, Mathf.Min(12, error.message.Length))));
 
                 if (Link.VideoAdsHandler.IgnoreSeenAdsResult("newTapsell:v_s_AdRsltErr:err"))
                 {

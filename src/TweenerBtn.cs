@@ -21,9 +21,8 @@ public class TweenerBtn : MonoBehaviour
 
     public void OnEnable()
     {
-        // Kills every pulse tween using id 20, including those started by other TweenerBtn
-        // instances.
-        DOTween.Kill(20);
+        // Kills this button's own pulse only.
+        DOTween.Kill(this);
         if (Loop)
         {
             TransformObj.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -69,7 +68,7 @@ public class TweenerBtn : MonoBehaviour
             sequence.Append(TransformObj.transform.DOScale(new Vector3(LoopScale, LoopScale, LoopScale), 0.5f).SetEase(Ease.OutBack));
             // Each cycle waits 0.4 s, then 0.5 s, grows to LoopScale, then shrinks back to 1, and
             // repeats without end.
-            sequence.PrependInterval(0.5f).Append(TransformObj.transform.DOScale(new Vector3(1, 1, 1), 0.5f).SetEase(Ease.InBack)).PrependInterval(0.4f).SetLoops(-1).SetId(20).Play();
+            sequence.PrependInterval(0.5f).Append(TransformObj.transform.DOScale(new Vector3(1, 1, 1), 0.5f).SetEase(Ease.InBack)).PrependInterval(0.4f).SetLoops(-1).SetId(this).Play();
         }
     }
 

@@ -31,8 +31,9 @@ namespace ArabicSupport
                    
                     // Arabic letters have no case, so a word whose middle character lowers to a
                     // lowercase letter is kept as is and ends the pending run; "سلام hello"
-                    // becomes Fix("سلام ") then "hello ".
-                    if (Char.IsLower(w.ToLower()[w.Length / 2]))
+                    // becomes Fix("سلام ") then "hello ". An empty word (from repeated, leading or
+                    // trailing spaces) joins the pending run.
+                    if (w.Length > 0 && Char.IsLower(w.ToLower()[w.Length / 2]))
                     {
                         result += Fix(TempResult) + w + " ";
                         TempResult = string.Empty;

@@ -36,17 +36,18 @@ public class AccountTests : GameTest
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void J01_OldSaveIsRead(bool binary)
+    [InlineData("/UserProfile.dat")]
+    [InlineData("/UserProfile.up")]
+    [InlineData(null)]
+    public void J01_OldSaveIsRead(string file)
     {
         var old = new Profile();
         old.Wallet.Coin = 777;
         old.Game.LevelId = 4;
         Start(() =>
         {
-            if (binary)
-                using (var fs = File.Create(Application.persistentDataPath + OldProfileHelper.UserFileName))
+            if (file != null)
+                using (var fs = File.Create(Application.persistentDataPath + file))
 #pragma warning disable SYSLIB0011
                     new BinaryFormatter().Serialize(fs, old);
 #pragma warning restore SYSLIB0011

@@ -1,6 +1,7 @@
 // Jobs 15-22: map and levels.
 using System;
 using System.Linq;
+using DG.Tweening;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +48,17 @@ public class LevelTests : GameTest
         Assert.IsType<MapHandler>(Top);
     }
 
+    [Fact]
+    public void J15_CurrentLevelKeepsOtherTweens()
+    {
+        OpenMap(0);
+        bool done = false;
+        new GameObject("other").transform.DOScale(2f, 0.5f).OnComplete(() => done = true);
+        Button(1).CurrentLevel();
+        Run("wait 1");
+        Assert.True(done);
+    }
+
     [Theory]
     [InlineData(-5, 2)]
     [InlineData(5, 0)]
@@ -58,6 +70,16 @@ public class LevelTests : GameTest
         Run("drag SwapSystem 0 " + to);
         Assert.Equal(season, GameManager.SelectedSeasonDb.SeasonId);
         Assert.Equal(season == 0 ? "1" : season == 1 ? "16" : "31", Button(1).numberLvl.text);
+    }
+
+    [Fact]
+    public void J16_DragWhileSlidingStays()
+    {
+        OpenMap(0);
+        Run("drag SwapSystem 0 -5");
+        Run("type LevelMenu.AnimateRun true");
+        Run("drag SwapSystem 0 0.2");
+        Assert.Equal(1, GameManager.SelectedSeasonDb.SeasonId);
     }
 
     [Theory]
@@ -99,6 +121,18 @@ public class LevelTests : GameTest
         Assert.Equal(buy, Logged("itemId=item_test&ver=1.8&pt=OneTimeOffer"));
         Assert.Equal(buy, !(Top is LevelManager));
         Assert.Contains(GameManager.Profile.RateLog.RateShowPromtLog, a => a.SeasonId == 0 && a.LevelId == 0);
+    }
+
+    [Fact]
+    public void J18_PromptStartedByFinishingCallbackResumes()
+    {
+        OpenMap(0);
+        var alarms = Get<StartLevelAlarmManager>();
+        bool done = false;
+        alarms.ShowOneTimeOffer(4, 14, () => alarms.ShowOneTimeOffer(4, 14, () => done = true));
+        Run("click MessageMenu.OnNo");
+        Run("click MessageMenu.OnNo");
+        Assert.True(done);
     }
 
     [Theory]

@@ -220,6 +220,7 @@ public class ScreenTests : GameTest
     {
         Assert.Equal("\uFE90\uFEE4\uFEB3\n\uFEFB", "سمب>لا".FaConvertWithLine());
         Assert.Equal("abc ۱۲ \uFEE1\uFEFC\uFEB3", Fa("سلام abc 12"));
+        Assert.Equal(" ab   \uFE8F ", ArabicSupport.ArabicFixer.Fix(" ab  ب ", false));
     }
 
     [Fact]

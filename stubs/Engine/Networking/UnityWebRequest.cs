@@ -58,6 +58,8 @@ namespace UnityEngine.Networking
 
         public AsyncOperation Send() { return SendWebRequest(); }
 
+        public void Abort() { cancel?.Cancel(); }
+
         public void Dispose()
         {
             lock (PlayerLoop.Requests)
