@@ -1,7 +1,7 @@
 // The scene the engine would load, built in code for the host and the tests: a root with every
 // manager the scripts reach through Linker.Link, the menus (inactive until shown), the in-game
 // panels, and last Link itself. Serialized references to UI elements are filled with blank
-// elements by one filler; only the values the jobs need are set by hand. It also runs the player
+// elements by one filler; only the values the game needs are set by hand. It also runs the player
 // loop: frames of simulated time until requests are done and the screen has settled.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Jobs 1-8: start and account.
+// Start and account.
 using System;
 using System.IO;
 using System.Linq;
@@ -9,7 +9,7 @@ using Xunit;
 public class AccountTests : GameTest
 {
     [Fact]
-    public void J01_FirstStartThenLaterStartKeepsProfile()
+    public void FirstStartThenLaterStartKeepsProfile()
     {
         Start();
         Assert.Equal(1, Hits("/users/app/init"));
@@ -39,7 +39,7 @@ public class AccountTests : GameTest
     [InlineData("/UserProfile.dat")]
     [InlineData("/UserProfile.up")]
     [InlineData(null)]
-    public void J01_OldSaveIsRead(string file)
+    public void OldSaveIsRead(string file)
     {
         var old = new Profile();
         old.Wallet.Coin = 777;
@@ -60,7 +60,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J02_InvitationCode()
+    public void InvitationCode()
     {
         Start();
         ProfileAPI.PreRegisterRequest("t");
@@ -89,7 +89,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J02_BackReturnsToAccountCheck()
+    public void BackReturnsToAccountCheck()
     {
         Start();
         Run("click Onboarding.OnSkipClick");
@@ -99,7 +99,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J04_RegisterThenRecoverOrReplace()
+    public void RegisterThenRecoverOrReplace()
     {
         StartNew();
         Run("click ProfileMenu.InitAndShowMenu");
@@ -124,7 +124,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J04_ErrorOffersRetry()
+    public void ErrorOffersRetry()
     {
         StartNew();
         Environment.SetEnvironmentVariable("GAME_SERVER", null);
@@ -137,7 +137,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J05_EmailSignIn()
+    public void EmailSignIn()
     {
         StartRegistered();
         var saved = new Profile();
@@ -160,7 +160,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J06_LinkEmail()
+    public void LinkEmail()
     {
         StartRegistered();
         Run("click ProfileMenu.InitAndShowMenu");
@@ -188,7 +188,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J06_UnregisteredIsRegisteredFirstAndUsedEmailRefused()
+    public void UnregisteredIsRegisteredFirstAndUsedEmailRefused()
     {
         StartRegistered();
         Server.Users[0].Email = "b@x.example";
@@ -209,7 +209,7 @@ public class AccountTests : GameTest
     [InlineData("nowruz-500", "عیدتان مبارک!>۵۰۰ سکه هدیه دریافت شد.", 500)]
     [InlineData("old-50", "کد وارد شده مربوط به این نسخه>از بازی  نمی باشد.", 0)]
     [InlineData("nope", "کد وارد شده صحیح نیست.لطفا>مجددا تلاش کنید", 0)]
-    public void J07_GiftCode(string code, string text, int coins)
+    public void GiftCode(string code, string text, int coins)
     {
         StartRegistered();
         Run("click ProfileMenu.InitAndShowMenu");
@@ -228,7 +228,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J07_NoServerOffersRetry()
+    public void NoServerOffersRetry()
     {
         StartRegistered();
         Environment.SetEnvironmentVariable("GAME_SERVER", null);
@@ -243,7 +243,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J08_QuitUploadsBackup()
+    public void QuitUploadsBackup()
     {
         StartRegistered();
         Run("back");
@@ -254,7 +254,7 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void J08_ForbiddenUploadLogsOut()
+    public void ForbiddenUploadLogsOut()
     {
         StartRegistered();
         Server.Users[0].Token = "other";

@@ -1,4 +1,4 @@
-// Jobs 25-26: rewarded video and native banner.
+// Rewarded video and native banner.
 using System;
 using TapsellPlusSDK;
 using UnityEngine;
@@ -14,7 +14,7 @@ public class AdsTests : GameTest
     }
 
     [Fact]
-    public void J25_RewardedVideo()
+    public void RewardedVideo()
     {
         var btn = OpenDailyReward();
         Assert.Equal(AdsTypeEnum.DailyReward, btn.AdsType);
@@ -34,7 +34,7 @@ public class AdsTests : GameTest
     [Theory]
     [InlineData(true, "برای دریافت جایزه باید ویدیو را>تا انتها ببینید")]
     [InlineData(false, "در حال حاضر ویدیویی موجود نیست.>لطفا بعدا تلاش کنید")]
-    public void J25_VideoErrors(bool early, string text)
+    public void VideoErrors(bool early, string text)
     {
         var btn = OpenDailyReward();
         int before = Coins;
@@ -47,7 +47,7 @@ public class AdsTests : GameTest
     }
 
     [Fact]
-    public void J25_OverLimitLocksWithCountdown()
+    public void OverLimitLocksWithCountdown()
     {
         OpenDailyReward("--adsLimit", "2");
         Run("click VideoAdsBtnHandler.OnVideoAdClick");
@@ -70,7 +70,7 @@ public class AdsTests : GameTest
     }
 
     [Fact]
-    public void J26_NativeBanner()
+    public void NativeBanner()
     {
         StartNew();
         var handler = Get<NativeBannerHandler>();
@@ -92,7 +92,7 @@ public class AdsTests : GameTest
     }
 
     [Fact]
-    public void J26_IncompleteAdsRefused()
+    public void IncompleteAdsRefused()
     {
         Start(() => TapsellPlus.NoImages = true);
         Assert.Contains(GameAnalyticsSDK.GameAnalytics.Events, e => e.StartsWith("design tapsell:nativeBanner:noIcon:id_ad-"));

@@ -1,4 +1,4 @@
-// Jobs 23-24: the daily challenge.
+// The daily challenge.
 using System;
 using System.Globalization;
 using DTA;
@@ -22,7 +22,7 @@ public class DailyTests : GameTest
     }
 
     [Fact]
-    public void J23_Calendar()
+    public void Calendar()
     {
         OpenCalendar(3);
         var pc = new PersianCalendar();
@@ -55,7 +55,7 @@ public class DailyTests : GameTest
     }
 
     [Fact]
-    public void J23_AllDoneAndBack()
+    public void AllDoneAndBack()
     {
         OpenCalendar(5);
         Run("click MessageMenu.OnYes");
@@ -73,7 +73,7 @@ public class DailyTests : GameTest
     [InlineData(1, 1)]
     [InlineData(2, 0)]
     [InlineData(5, 3)]
-    public void J24_StepWon(int step, int star)
+    public void StepWon(int step, int star)
     {
         OpenCalendar(step - 1);
         Run("click MessageMenu.OnYes");

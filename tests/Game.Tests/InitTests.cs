@@ -1,4 +1,4 @@
-// Job 3: the init reply.
+// The init reply.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,7 +6,7 @@ using Xunit;
 public class InitTests : GameTest
 {
     [Fact]
-    public void J03_RegisteredReplyQueuesMessagesDiscountAndAds()
+    public void RegisteredReplyQueuesMessagesDiscountAndAds()
     {
         StartRegistered("--msg", "a|b", "--campaign", "c1|camp", "--discount", "2:900:1280");
         Server.Users[0].PendingGift = 50;
@@ -36,7 +36,7 @@ public class InitTests : GameTest
     }
 
     [Fact]
-    public void J03_PaymentsOff()
+    public void PaymentsOff()
     {
         Start(null, true, "--iapStatus", "0");
         Assert.False(Get<TopBarHandler>().ShopBtn.interactable);
@@ -47,7 +47,7 @@ public class InitTests : GameTest
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void J03_ExpiredVersion(bool force)
+    public void ExpiredVersion(bool force)
     {
         Start(null, true, force ? "--forceExpired" : "--expired", "1.8", "--expiredText", "x>y");
         Assert.True(Get<GameManager>().IsExpire);
@@ -63,7 +63,7 @@ public class InitTests : GameTest
     }
 
     [Fact]
-    public void J03_ForbiddenLogsOut()
+    public void ForbiddenLogsOut()
     {
         StartRegistered();
         Server.Users[0].Token = "other";
@@ -73,7 +73,7 @@ public class InitTests : GameTest
     }
 
     [Fact]
-    public void J03_NoServerGoesOnOffline()
+    public void NoServerGoesOnOffline()
     {
         Start(null, false);
         Assert.IsType<Onboarding>(Top);

@@ -1,4 +1,4 @@
-// Jobs 15-22: map and levels.
+// Map and levels.
 using System;
 using System.Linq;
 using DG.Tweening;
@@ -22,7 +22,7 @@ public class LevelTests : GameTest
     [Theory]
     [InlineData(8, "بخش بازی روزانه فعال گردید.", StorageManager.DcStartState)]
     [InlineData(12, "بخش استاد میرزا فعال گردید.", StorageManager.CrossyStartState)]
-    public void J15_MapButtonsAndUnlockMessageOnce(int levelId, string text, string key)
+    public void MapButtonsAndUnlockMessageOnce(int levelId, string text, string key)
     {
         OpenMap(levelId);
         Assert.Equal(Button(1).UnlockImg, Button(1).ButtonImg.sprite);
@@ -41,7 +41,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void J15_LockedLevelDoesNotStart()
+    public void LockedLevelDoesNotStart()
     {
         OpenMap(1);
         Run("click Level5.CallBtn");
@@ -49,7 +49,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void J15_CurrentLevelKeepsOtherTweens()
+    public void CurrentLevelKeepsOtherTweens()
     {
         OpenMap(0);
         bool done = false;
@@ -63,7 +63,7 @@ public class LevelTests : GameTest
     [InlineData(-5, 2)]
     [InlineData(5, 0)]
     [InlineData(-0.5, 1)]
-    public void J16_SeasonSwipe(double to, int season)
+    public void SeasonSwipe(double to, int season)
     {
         OpenMap(0);
         Run("drag SwapSystem 0 -5");
@@ -73,7 +73,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void J16_DragWhileSlidingStays()
+    public void DragWhileSlidingStays()
     {
         OpenMap(0);
         Run("drag SwapSystem 0 -5");
@@ -85,7 +85,7 @@ public class LevelTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void J17_RatePrompt(bool rate)
+    public void RatePrompt(bool rate)
     {
         OpenMap(5);
         int before = Coins;
@@ -109,7 +109,7 @@ public class LevelTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void J18_OneTimeOffer(bool buy)
+    public void OneTimeOffer(bool buy)
     {
         OpenMap(0);
         Run("click Level1.CallBtn");
@@ -124,7 +124,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void J18_PromptStartedByFinishingCallbackResumes()
+    public void PromptStartedByFinishingCallbackResumes()
     {
         OpenMap(0);
         var alarms = Get<StartLevelAlarmManager>();
@@ -138,7 +138,7 @@ public class LevelTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void J19_LevelWon(bool flight)
+    public void LevelWon(bool flight)
     {
         OpenMap(1);
         Run("click Level2.CallBtn");
@@ -172,7 +172,7 @@ public class LevelTests : GameTest
     [InlineData("dc")]
     [InlineData("campaign")]
     [InlineData("crossy")]
-    public void J20_Abandon(string mode)
+    public void Abandon(string mode)
     {
         OpenMap(1);
         Run("click Level2.CallBtn");
@@ -195,7 +195,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void J21_CrossyInvitePrompt()
+    public void CrossyInvitePrompt()
     {
         StartRegistered();
         int calls = 0;
@@ -217,7 +217,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void J22_PointsAndHats()
+    public void PointsAndHats()
     {
         StartNew();
         var points = Get<PointManager>();

@@ -1,4 +1,4 @@
-// The rules the jobs rest on: text shaping, storage, purchase counts, init branches, offers,
+// The rules the game rests on: text shaping, storage, purchase counts, init branches, offers,
 // the ad clock and the invite bar.
 using System;
 using System.Collections.Generic;

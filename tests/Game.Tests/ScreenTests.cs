@@ -1,4 +1,4 @@
-// Jobs 27-35: other screens and parts.
+// Other screens and parts.
 using System;
 using System.Linq;
 using System.Text;
@@ -8,7 +8,7 @@ using Xunit;
 public class ScreenTests : GameTest
 {
     [Fact]
-    public void J27_SoundAndSettings()
+    public void SoundAndSettings()
     {
         StartNew();
         var sound = SoundManager.Manager;
@@ -41,7 +41,7 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void J28_TopBar()
+    public void TopBar()
     {
         StartNew();
         var bar = Get<TopBarHandler>();
@@ -62,7 +62,7 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void J29_LoadingPanel()
+    public void LoadingPanel()
     {
         StartNew();
         var panel = UnityEngine.Object.FindObjectOfType<LoadingPanel>(true);
@@ -85,7 +85,7 @@ public class ScreenTests : GameTest
     [InlineData(true, 42)]
     [InlineData(false, 42)]
     [InlineData(true, 0)]
-    public void J30_CampaignPopup(bool registered, int score)
+    public void CampaignPopup(bool registered, int score)
     {
         if (registered)
             StartRegistered();
@@ -119,7 +119,7 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void J31_InviteByStepGiftMessage()
+    public void InviteByStepGiftMessage()
     {
         StartNew();
         Run("click InviteByStepMenu.InitAndShowMenu -");
@@ -137,7 +137,7 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void J31_FullCycleOpensChestAndMovesOn()
+    public void FullCycleOpensChestAndMovesOn()
     {
         StartNew();
         SetCycles(new InviteByStepInfoClass { step = 5, temp_step = 1, gift = 100 });
@@ -156,7 +156,7 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void J32_InGameHelpers()
+    public void InGameHelpers()
     {
         StartNew();
         Run("click UiBtnHandler.PlayPriderelPlus");
@@ -197,7 +197,7 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void J32_ButtonsPulse()
+    public void ButtonsPulse()
     {
         StartNew();
         var play = UnityEngine.Object.FindObjectsOfType<TweenerBtn>(true).Single(b => b.name == "PlayBtn");
@@ -216,7 +216,7 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void J33_PersianText()
+    public void PersianText()
     {
         Assert.Equal("\uFE90\uFEE4\uFEB3\n\uFEFB", "سمب>لا".FaConvertWithLine());
         Assert.Equal("abc ۱۲ \uFEE1\uFEFC\uFEB3", Fa("سلام abc 12"));
@@ -224,7 +224,7 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void J34_Downloads()
+    public void Downloads()
     {
         StartNew();
         DownloadResponseClass got = null;
@@ -251,7 +251,7 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void J35_SmallParts()
+    public void SmallParts()
     {
         StartNew();
         var sum = new SafeInt(40) + new SafeInt(2);

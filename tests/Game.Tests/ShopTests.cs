@@ -1,4 +1,4 @@
-// Jobs 9-14: shop and payments.
+// Shop and payments.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -7,7 +7,7 @@ using Xunit;
 public class ShopTests : GameTest
 {
     [Fact]
-    public void J09_ShopSlidesInAndOut()
+    public void ShopSlidesInAndOut()
     {
         StartNew();
         var shop = Get<ShopMenu>();
@@ -33,7 +33,7 @@ public class ShopTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void J10_BuyOpensPaymentPage(bool registered)
+    public void BuyOpensPaymentPage(bool registered)
     {
         if (registered)
             StartRegistered();
@@ -46,7 +46,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J11_PaymentCheckOnResume()
+    public void PaymentCheckOnResume()
     {
         StartRegistered();
         Run("click ShopItem2.Buy");
@@ -75,7 +75,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J12_DiscountEnds()
+    public void DiscountEnds()
     {
         StartRegistered("--discount", "2:900:1280", "--discountMinutes", "1");
         Restart();
@@ -93,7 +93,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J13_PendingPurchaseChecks()
+    public void PendingPurchaseChecks()
     {
         Start(() =>
         {
@@ -114,7 +114,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J14_SpecialOffer()
+    public void SpecialOffer()
     {
         StartRegistered("--newUserOffer", "item_9", "--offerMinutes", "1");
         Assert.True(StorageManager.HasKey("0"));
