@@ -187,7 +187,7 @@ namespace DG.Tweening
     {
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return V3(target, duration, () => target.localScale, v => target.localScale = v, endValue, false);
+            return Vector3Tween(target, duration, () => target.localScale, v => target.localScale = v, endValue, false);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -197,17 +197,17 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return V3(target, duration, () => target.position, v => target.position = v, endValue, snapping);
+            return Vector3Tween(target, duration, () => target.position, v => target.position = v, endValue, snapping);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return V3(target, duration, () => target.localPosition, v => target.localPosition = v, endValue, snapping);
+            return Vector3Tween(target, duration, () => target.localPosition, v => target.localPosition = v, endValue, snapping);
         }
 
         public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
 
-        internal static Tweener V3(object target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 end, bool snapping)
+        internal static Tweener Vector3Tween(object target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 end, bool snapping)
         {
             return DOTween.Add(new Tweener(target, duration, () =>
             {
@@ -220,7 +220,7 @@ namespace DG.Tweening
             }));
         }
 
-        internal static Tweener F(object target, float duration, Func<float> get, Action<float> set, float end)
+        internal static Tweener FloatTween(object target, float duration, Func<float> get, Action<float> set, float end)
         {
             return DOTween.Add(new Tweener(target, duration, () =>
             {
@@ -234,7 +234,7 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            return ShortcutExtensions.F(target, duration, () => target.color.a, a =>
+            return ShortcutExtensions.FloatTween(target, duration, () => target.color.a, a =>
             {
                 var c = target.color;
                 c.a = a;
@@ -244,7 +244,7 @@ namespace DG.Tweening
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration)
         {
-            return ShortcutExtensions.F(target, duration, () => target.fillAmount, v => target.fillAmount = v, Math.Max(0, Math.Min(1, endValue)));
+            return ShortcutExtensions.FloatTween(target, duration, () => target.fillAmount, v => target.fillAmount = v, Math.Max(0, Math.Min(1, endValue)));
         }
     }
 
