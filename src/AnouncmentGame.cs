@@ -13,9 +13,9 @@ public class AnouncmentGame : MonoBehaviour
     {
         // One random index picks both the text and the sound, so AnouncmentString and anounceSound
         // must be the same length.
-        var num = Random.Range(0, AnouncmentString.Length);
-        textAnouncment.text = AnouncmentString[num];
-        SoundManager.Manager.EnvSound.PlayOneShot(anounceSound[num]);
+        var index = Random.Range(0, AnouncmentString.Length);
+        textAnouncment.text = AnouncmentString[index];
+        SoundManager.Manager.EnvSound.PlayOneShot(anounceSound[index]);
         // Killing tweens first lets a repeated call restart cleanly from scale zero.
         transform.DOKill();
         anouncment.gameObject.SetActive(true);

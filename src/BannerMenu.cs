@@ -24,7 +24,7 @@ public class BannerMenu : PopUpDialogBoxMenu<BannerMenu>
     public void Init(NativeBannerHandler btn)
     {
         this.Btn = btn;
-        RectTransform t = Banner.GetComponent<RectTransform>();
+        RectTransform bannerRect = Banner.GetComponent<RectTransform>();
         // Default close-button position, used when the ad has no banner image.
         CloseBtn.localPosition = new Vector3(250.5f, 250f, 0);
 
@@ -35,15 +35,15 @@ public class BannerMenu : PopUpDialogBoxMenu<BannerMenu>
         if (btn.Ad.getLandscapeBannerImage() != null)
         {
             CloseBtn.localPosition = new Vector3(250.5f, 295f, 0);
-            t.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 516f);
-            t.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 291f);
+            bannerRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 516f);
+            bannerRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 291f);
             Banner.texture = btn.Ad.getLandscapeBannerImage();
         }
         else if (btn.Ad.getPortraitBannerImage() != null)
         {
             CloseBtn.localPosition = new Vector3(250.5f, 470f, 0);
-            t.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 318f);
-            t.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 650f);
+            bannerRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 318f);
+            bannerRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 650f);
             Banner.texture = btn.Ad.getPortraitBannerImage();
         }
         else

@@ -117,18 +117,18 @@ public class ButtonOnSeasonPanel : MonoBehaviour
     public IEnumerator GlowCurrentLevel()
     {
         ButtonImg.color = CurrentLevelColor;
-        var buttonPos = transform;
+        var buttonTransform = transform;
         // The glow waits 1.1 s, then loops every 1.8 s while Current stays true; Lock or UnLock
         // ends it at the next check.
         yield return new WaitForSeconds(1.1f);
-        buttonPos.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.6f);
+        buttonTransform.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.6f);
         while (Current)
         {
             // Grow for 0.6 s, then shrink after 0.7 s delay for 0.6 s, ending at 1.3 s inside the
             // 1.8 s loop.
-            buttonPos.DOScale(new Vector3(1.1f, 1.1f, 1.1f),
+            buttonTransform.DOScale(new Vector3(1.1f, 1.1f, 1.1f),
                 0.6f).SetEase(Ease.OutBounce, 2f);
-            buttonPos.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.6f).SetEase(Ease.OutBounce, 2f)
+            buttonTransform.DOScale(new Vector3(0.9f, 0.9f, 0.9f), 0.6f).SetEase(Ease.OutBounce, 2f)
                 .SetDelay(0.7f);
 
             yield return new WaitForSeconds(1.8f);

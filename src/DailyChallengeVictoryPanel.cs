@@ -64,7 +64,7 @@ public class DailyChallengeVictoryPanel : MonoBehaviour
 		CoinGetParticle.transform.position = CoinGetBasePos.transform.position;
 		CoinGetParticle.transform.localScale = new Vector3(0f, 0f, 0f);
 		ResetUI();
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		winParticle.Play();
 		CoinAmount.text = "+" + Coin.ToString();
 		CurentStep = Step;
@@ -75,24 +75,24 @@ public class DailyChallengeVictoryPanel : MonoBehaviour
 
 	private void DailyChallengeStatSet()
 	{
-		// num counts the steps finished before this one, so only those are shown as already
-		// filled. Example: Step 4 gives num 3, which fills StepImg[0..2] and shows two stars.
-		int num = CurentStep - 1;
-		for (int i = 0; i < num; i++)
+		// passedSteps counts the steps finished before this one, so only those are shown as already
+		// filled. Example: Step 4 gives passedSteps 3, which fills StepImg[0..2] and shows two stars.
+		int passedSteps = CurentStep - 1;
+		for (int i = 0; i < passedSteps; i++)
 		{
 			StepImg[i].enabled = true;
 		}
-		if (num == 0)
+		if (passedSteps == 0)
 		{
 			StarImg.sprite = NoneStar;
 		}
-		else if (num == 1 || num == 2)
+		else if (passedSteps == 1 || passedSteps == 2)
 		{
 			StarImg.sprite = OneStar;
 			StepStar[0].enabled = false;
 		}
-		// Kept as a separate if because num 3 or 4 never matches the branch above.
-		if (num == 3 || num == 4)
+		// Kept as a separate if because passedSteps 3 or 4 never matches the branch above.
+		if (passedSteps == 3 || passedSteps == 4)
 		{
 			StarImg.sprite = TwoStar;
 			StepStar[0].enabled = false;
@@ -166,9 +166,9 @@ public class DailyChallengeVictoryPanel : MonoBehaviour
 		SoundManager.Manager.PlaySound(SoundEnum.DailyStarGet, true);
 		GlowStar.transform.localScale = new Vector3(2f, 2f, 2f);
 		// Alpha is set to zero before activating so the glow fades in without a one-frame flash.
-		ShortcutExtensions46.DOFade(GlowStar, 0f, 0f);
+		GlowStar.DOFade(0f, 0f);
 		GlowStar.gameObject.SetActive(true);
-		ShortcutExtensions46.DOFade(GlowStar, 1f, 0.6f);
+		GlowStar.DOFade(1f, 0.6f);
 		GlowStar.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 1f).OnComplete(delegate
 		{
 			if (id == 1)
@@ -190,7 +190,7 @@ public class DailyChallengeVictoryPanel : MonoBehaviour
 		});
 		// The delay of 0.9 makes the fade-out overlap the end of the 1 s scale, just before the
 		// sprite swap.
-		ShortcutExtensions46.DOFade(GlowStar, 0f, 1f).SetDelay(0.9f);
+		GlowStar.DOFade(0f, 1f).SetDelay(0.9f);
 	}
 
 	public void BackFinishBtn()
@@ -205,7 +205,7 @@ public class DailyChallengeVictoryPanel : MonoBehaviour
 		Linker.Link.LevelMg.Clear();
 		Linker.Link.ChallengeLevelMg.ClearStep();
 		Linker.Link.ChallengeLevelMg.CurManager.CheckForStartNewStep();
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	private void ResetUI()

@@ -125,7 +125,7 @@ public class DcCalendarMenu : SimpleMenu<DcCalendarMenu>
 		LoadCalendar(CurMonthOffset);
 		TodayPanelInitiate(Linker.Link.DCHelper.CurStepId);
 		SoundManager.Manager.PlaySound(SoundEnum.MenuMusic, false);
-		if (base.gameObject.activeSelf)
+		if (gameObject.activeSelf)
 		{
 			StartCoroutine(SoundMirzaAjal());
 		}
@@ -141,31 +141,31 @@ public class DcCalendarMenu : SimpleMenu<DcCalendarMenu>
 	{
 		// addMonth is relative to the challenge date, so months are browsed without changing
 		// CurDate.
-		DateTime dateTime = Pc.AddMonths(CurDate, addMonth);
-		int year = Pc.GetYear(dateTime);
-		int month = Pc.GetMonth(dateTime);
-		int dayOfMonth = Pc.GetDayOfMonth(dateTime);
+		DateTime shownDate = Pc.AddMonths(CurDate, addMonth);
+		int year = Pc.GetYear(shownDate);
+		int month = Pc.GetMonth(shownDate);
+		int dayOfMonth = Pc.GetDayOfMonth(shownDate);
 		MonthLabel.text = Fa.faConvert(Months[month]);
 		int daysInMonth = Pc.GetDaysInMonth(year, month);
-		DateTime time = Pc.ToDateTime(year, month, 1, 0, 0, 0, 0);
-		// num is the grid cell holding day 1. Cells before it and after the last day are disabled.
-		int num = DaysOfWeekId[Pc.GetDayOfWeek(time)];
-		int num2 = 1;
+		DateTime firstOfMonth = Pc.ToDateTime(year, month, 1, 0, 0, 0, 0);
+		// firstDayCell is the grid cell holding day 1. Cells before it and after the last day are disabled.
+		int firstDayCell = DaysOfWeekId[Pc.GetDayOfWeek(firstOfMonth)];
+		int day = 1;
 		// The today marker appears only on the current month.
 		TodaySign.gameObject.SetActive(addMonth == 0);
-		List<DCDayLogModel> list = Linker.Link.DCHelper.LoadMonthLog(year, month);
+		List<DCDayLogModel> monthLog = Linker.Link.DCHelper.LoadMonthLog(year, month);
 		for (int i = 0; i < Days.Count; i++)
 		{
 			// Example: first day in cell 2 with a 30-day month fills cells 2 to 31.
-			if (i >= num && i - num <= daysInMonth - 1)
+			if (i >= firstDayCell && i - firstDayCell <= daysInMonth - 1)
 			{
-				if (dayOfMonth == num2 && addMonth == 0)
+				if (dayOfMonth == day && addMonth == 0)
 				{
 					TodaySign.position = Days[i].transform.position;
 				}
-				DateTime dayOfMonth2 = Pc.ToDateTime(year, month, num2, 0, 0, 0, 0);
-				Days[i].Init(num2.ToString(), GetDayStar(list, dayOfMonth2));
-				num2++;
+				DateTime date = Pc.ToDateTime(year, month, day, 0, 0, 0, 0);
+				Days[i].Init(day.ToString(), GetDayStar(monthLog, date));
+				day++;
 			}
 			else
 			{

@@ -146,8 +146,8 @@ public class InviteByStepMenu : PopUpDialogBoxMenu<InviteByStepMenu>
             var stepLeft = Linker.Link.InviteMg.InviteByStepResult.cycle[CurCycleId].step - Linker.Link.InviteMg.InviteByStepResult.cycle[CurCycleId].temp_step;
             for (var i = 0; i < StepIconsParent.childCount; i++)
             {
-                var j = i + 1;
-                if (j == Linker.Link.InviteMg.InviteByStepResult.cycle[CurCycleId].step)
+                var iconStep = i + 1;
+                if (iconStep == Linker.Link.InviteMg.InviteByStepResult.cycle[CurCycleId].step)
                 {
                     Bar.fillAmount = GetBarValue(Mathf.Clamp(stepLeft, 0, StepIconsParent.childCount - 1));
                     if (Linker.Link.InviteMg.InviteByStepResult.cycle[CurCycleId].temp_step != 0)
@@ -168,7 +168,7 @@ public class InviteByStepMenu : PopUpDialogBoxMenu<InviteByStepMenu>
                         }
                     }
                 }
-                else if (j < Linker.Link.InviteMg.InviteByStepResult.cycle[CurCycleId].step && j <= stepLeft)
+                else if (iconStep < Linker.Link.InviteMg.InviteByStepResult.cycle[CurCycleId].step && iconStep <= stepLeft)
                 {
                     StepIconsParent.GetChild(i).GetComponent<Image>().sprite = PassIcon;
                 }

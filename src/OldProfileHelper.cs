@@ -15,7 +15,7 @@ public class OldProfileHelper : MonoBehaviour
     public static bool LoadProfile()
     {
         var load = false;
-        var mcsError = string.Empty;
+        var deserializeError = string.Empty;
         var exist = File.Exists(ProfilePath);
 
         var persistentDataPath = Application.persistentDataPath + "/UserProfile.up";
@@ -31,11 +31,11 @@ public class OldProfileHelper : MonoBehaviour
             }
             catch (Exception ex)
             {
-                mcsError = "Deserialize:" + ex.Message;
+                deserializeError = "Deserialize:" + ex.Message;
             }
         }
 
-        if (!string.IsNullOrEmpty(mcsError) || !Linker.Link.GameMg.ProfileDataLoaded)
+        if (!string.IsNullOrEmpty(deserializeError) || !Linker.Link.GameMg.ProfileDataLoaded)
         {
             var repoert = Linker.Link.GameMg.ProfileDataLoaded + " | Pref: ";
             var prefExist = PlayerPrefs.HasKey(ProfilePrefKey);
@@ -57,7 +57,7 @@ public class OldProfileHelper : MonoBehaviour
                     Linker.Link.GameMg.ProfileDataLoaded = true;
                 }
             }
-            else if (!string.IsNullOrEmpty(mcsError))
+            else if (!string.IsNullOrEmpty(deserializeError))
             {
                 GameManager.Profile = new Profile();
                 GameManager.Profile.ProfileVersion = "1.8";
@@ -65,9 +65,9 @@ public class OldProfileHelper : MonoBehaviour
                 repoert += "NEW profile";
             }
 
-            if (!string.IsNullOrEmpty(mcsError) || prefExist)
+            if (!string.IsNullOrEmpty(deserializeError) || prefExist)
             {
-                ReportProfileStat(string.Format("LoadUserProfile(Deserialize) | PrefExist: {2} | Errors: {3} - {0} | Path: {1}", mcsError, (!exist ? persistentDataPath : ProfilePath), prefExist, repoert));
+                ReportProfileStat(string.Format("LoadUserProfile(Deserialize) | PrefExist: {2} | Errors: {3} - {0} | Path: {1}", deserializeError, (!exist ? persistentDataPath : ProfilePath), prefExist, repoert));
             }
         }
 
