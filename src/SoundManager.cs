@@ -48,36 +48,36 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     public void PlaySound(SoundEnum name, bool envSound = true)
     {
-        List<SoundClass> Tlist;
-        AudioSource S;
+        List<SoundClass> sounds;
+        AudioSource source;
         if (envSound)
         {
-            Tlist = EnvironmentSounds;
-            S = EnvSound;
-            foreach (var _sound in Tlist)
+            sounds = EnvironmentSounds;
+            source = EnvSound;
+            foreach (var _sound in sounds)
             {
 
                 if (_sound.Name == name)
                 {
-                    S.clip = _sound.Sound;
-                    S.loop = _sound.Loop;
-                    S.volume = _sound.Volume;
+                    source.clip = _sound.Sound;
+                    source.loop = _sound.Loop;
+                    source.volume = _sound.Volume;
 
                     break;
                 }
             }
-            S.Play();
+            source.Play();
 
         }
         else
         {
-            Tlist = BackgroundSounds;
-            S = BackSound;
-            foreach (var _sound in Tlist)
+            sounds = BackgroundSounds;
+            source = BackSound;
+            foreach (var _sound in sounds)
             {
                 if (_sound.Name == name)
                 {
-                    StartCoroutine(VolumeSmoothChange(S, _sound.Sound));
+                    StartCoroutine(VolumeSmoothChange(source, _sound.Sound));
                     break;
                 }
             }

@@ -267,7 +267,7 @@ public class SpecialOfferManager : TimerHandler
     private void SaveSeenUserOfferKeys(string id)
     {
         SeenUserOfferKeys.Add(id);
-        SerializableListClass<string> serializableList = new SerializableListClass<string>(StorageManager.SeenSpOfferKeys, SeenUserOfferKeys, false);
+        new SerializableListClass<string>(StorageManager.SeenSpOfferKeys, SeenUserOfferKeys, false);
     }
 
     public string GetUniqueOfferId()

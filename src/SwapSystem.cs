@@ -47,21 +47,21 @@ public class SwapSystem : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDr
     {
         if (!Menu<LevelMenu>.Instance.AnimateRun)
         {
-            Vector3 vector2 = new Vector3(Input.mousePosition.x, screenPointSwap.y, screenPointSwap.z);
-            Vector3 vector3 = Camera.main.ScreenToWorldPoint(vector2) + offsetSwap;
-            SwapPos.position = vector3;
+            Vector3 swapPointer = new Vector3(Input.mousePosition.x, screenPointSwap.y, screenPointSwap.z);
+            Vector3 swapTarget = Camera.main.ScreenToWorldPoint(swapPointer) + offsetSwap;
+            SwapPos.position = swapTarget;
 
             // Xamount is the world x of the swap handle. A drag begins from x 0, because
             // SwapSetZero recentres the handle after every drag.
             Xamount = SwapPos.position.x;
 
-            Vector3 vector = new Vector3(Input.mousePosition.x, screenPoint.y, screenPoint.z);
-            Vector3 vector1 = Camera.main.ScreenToWorldPoint(vector) + offset;
+            Vector3 scrollPointer = new Vector3(Input.mousePosition.x, screenPoint.y, screenPoint.z);
+            Vector3 scrollTarget = Camera.main.ScreenToWorldPoint(scrollPointer) + offset;
 
             // The scroll only follows the pointer while the handle stays inside the range -3 to 3.
             if (Xamount < 3 && Xamount > -3)
             {
-                Scroll.position = vector1;
+                Scroll.position = scrollTarget;
             }
         }
 

@@ -128,7 +128,7 @@ public class VideoAdsBtnHandler : MonoBehaviour
             if (SecondsLeft > 1)
             {
                 SecondsLeft -= Time.deltaTime;
-                TimerLabel.text = GetClockStruct();
+                TimerLabel.text = GetClockText();
             }
             else
                 OnUnlockAds();
@@ -137,7 +137,7 @@ public class VideoAdsBtnHandler : MonoBehaviour
     /// <summary>
     /// Builds H:M:S with no zero padding; 3725.4 seconds gives "1:2:5". Hours are not capped at 24.
     /// </summary>
-    string GetClockStruct()
+    string GetClockText()
     {
         string result = string.Empty;
 
