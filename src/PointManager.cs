@@ -19,9 +19,6 @@ public class PointManager : MonoBehaviour
 {
     public List<LevelUpInfoClass> LevelUpSeasons = new List<LevelUpInfoClass>();
 
-    public PointManager()
-    { }
-
     public PointClass LevelUpCheck()
     {
         PointClass ret = null;

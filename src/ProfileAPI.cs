@@ -198,7 +198,7 @@ public class ProfileAPI : MonoBehaviour
 
             // The inviter reward popup is shown only while the invitation menu is the active menu.
             // Otherwise the flow finishes silently, and the coins are not added here.
-            if (invited && Menu<InvitionMenu>.Instance != null && MenuManager.Instance.GetActiveMenu() == (Menu<InvitionMenu>.Instance as Menu))
+            if (invited && Menu<InvitionMenu>.Instance != null && MenuManager.Instance.GetActiveMenu() == Menu<InvitionMenu>.Instance)
             {
                 OnRegisterByInviter(response);
             }
@@ -308,7 +308,7 @@ public class ProfileAPI : MonoBehaviour
             response.vas_invite_status = new InviteByStepClass();
             OnRegister(response, invited);
 
-            if (invited && Menu<InvitionMenu>.Instance != null && MenuManager.Instance.GetActiveMenu() == (Menu<InvitionMenu>.Instance as Menu))
+            if (invited && Menu<InvitionMenu>.Instance != null && MenuManager.Instance.GetActiveMenu() == Menu<InvitionMenu>.Instance)
             {
                 OnRegisterByInviter(response);
             }
@@ -411,13 +411,12 @@ public class ProfileAPI : MonoBehaviour
     /// </summary>
     public static void SendBackupRequest(string backup)
     {
-        NewServerAccess server = Linker.Link.NewServer;
         string URL = "accounts/save-backup";
 
         string[] Key = new string[] { "backup" };
         string[] data = new string[] { backup };
 
-        server.Request<string>(NewNetworkConfig.ProfileUrl + URL, 20, BackupSendCallBack, false, Key, data);
+        Linker.Link.NewServer.Request<string>(NewNetworkConfig.ProfileUrl + URL, 20, BackupSendCallBack, false, Key, data);
 
     }
 

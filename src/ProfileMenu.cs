@@ -303,22 +303,22 @@ public class ProfileMenu : PopUpDialogBoxMenu<ProfileMenu>
         }
         else if (status.ResponseCode == 403 && err != null)
         {
-            string t = string.Empty;
+            string message = string.Empty;
             // Error code 2 means the gift code was already used. Error code 3 means it belongs to
             // another game version.
             if (err.error_message_code == 2)
             {
-                t = "کد وارد شده قبلا استفاده شده>است.".FaConvertWithLine();
+                message = "کد وارد شده قبلا استفاده شده>است.".FaConvertWithLine();
             }
             else if (err.error_message_code == 3)
             {
-                t = "کد وارد شده مربوط به این نسخه>از بازی  نمی باشد.".FaConvertWithLine();
+                message = "کد وارد شده مربوط به این نسخه>از بازی  نمی باشد.".FaConvertWithLine();
             }
             else
             {
-                t = "متاسفانه خطایی رخ داده است.>لطفا کمی صبر کرده و مجددا>تلاش کنید".FaConvertWithLine();
+                message = "متاسفانه خطایی رخ داده است.>لطفا کمی صبر کرده و مجددا>تلاش کنید".FaConvertWithLine();
             }
-            Linker.Link.DialogBox.Show(t, DialogBoxTypeEnum.Message);
+            Linker.Link.DialogBox.Show(message, DialogBoxTypeEnum.Message);
         }
         else if (status.ResponseCode == 404)
         {

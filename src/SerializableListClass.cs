@@ -6,15 +6,15 @@ public class SerializableListClass<T>
 {
     public List<T> SerializableList = new List<T>();
 
-    public SerializableListClass(string key, List<T> list, bool en = false)
+    public SerializableListClass(string key, List<T> list, bool encode = false)
     {
         SerializableList = list;
-        Save(key, en);
+        Save(key, encode);
     }
 
-    private void Save(string key, bool en)
+    private void Save(string key, bool encode)
     {
-        if(!en)
+        if(!encode)
         {
             StorageManager.Save(key, StorageManager.ToJson(this));
         }

@@ -44,9 +44,9 @@ public class ServerAccess : MonoBehaviour
                 {
                     // defMode expects the reply wrapped as Status plus Result; JsonUtility throws
                     // on malformed text, which the catch turns into status false.
-                    ServerResponseClass<T> resultV = JsonUtility.FromJson<ServerResponseClass<T>>(request.downloadHandler.text.Trim());
-                    result = resultV.Result;
-                    status = resultV.Status;
+                    ServerResponseClass<T> response = JsonUtility.FromJson<ServerResponseClass<T>>(request.downloadHandler.text.Trim());
+                    result = response.Result;
+                    status = response.Status;
                 }
                 else
                 {

@@ -11,13 +11,13 @@ public class ShopMenu : SimpleMenu<ShopMenu>
     public Transform Header;
     public ShopItem[] shopsItem;
     public GameObject DiscountIcon;
-    private Transform shopPos;
+    private Transform shopTransform;
     private bool Tweening;
 
     protected override void Awake()
     {
         base.Awake();
-        shopPos = gameObject.transform;
+        shopTransform = gameObject.transform;
     }
 
     /// <summary>
@@ -119,9 +119,9 @@ public class ShopMenu : SimpleMenu<ShopMenu>
         Header.transform.DOScale(new Vector3(1f, 1f, 1f), 0.5f).SetEase(Ease.OutBack).SetDelay(0.5f);
 
         // Starts 600 units above its resting spot and drops to the origin with an overshoot.
-        shopPos.transform.localPosition = new Vector3(0, 600, 0);
+        shopTransform.transform.localPosition = new Vector3(0, 600, 0);
 
-        shopPos.transform.DOLocalMove(new Vector3(0f, 0f, 0f), 1f, false).SetEase(Ease.OutBack, 2).OnComplete(() => { Tweening = false; });
+        shopTransform.transform.DOLocalMove(new Vector3(0f, 0f, 0f), 1f, false).SetEase(Ease.OutBack, 2).OnComplete(() => { Tweening = false; });
         StartCoroutine(AnimationItem());
     }
 
@@ -144,7 +144,7 @@ public class ShopMenu : SimpleMenu<ShopMenu>
 
     public void ExitShopMenu()
     {
-        shopPos.transform.DOLocalMove(new Vector3(0f, -800f, 0f), 0.5f, false).SetEase(Ease.InBack, 2).OnComplete(() =>
+        shopTransform.transform.DOLocalMove(new Vector3(0f, -800f, 0f), 0.5f, false).SetEase(Ease.InBack, 2).OnComplete(() =>
         {
             Hide();
         });
