@@ -136,28 +136,28 @@ public static class Commands
     static bool TryArgs(ParameterInfo[] ps, List<string> args, out object[] values)
     {
         values = new object[ps.Length];
-        int a = 0;
+        int next = 0;
         for (int i = 0; i < ps.Length; i++)
         {
             var p = ps[i];
             if (p.IsDefined(typeof(ParamArrayAttribute)))
             {
-                var rest = Array.CreateInstance(p.ParameterType.GetElementType(), args.Count - a);
-                for (int k = 0; a < args.Count; k++, a++)
+                var rest = Array.CreateInstance(p.ParameterType.GetElementType(), args.Count - next);
+                for (int k = 0; next < args.Count; k++, next++)
                 {
                     object v;
-                    if (!TryConvert(args[a], rest.GetType().GetElementType(), out v))
+                    if (!TryConvert(args[next], rest.GetType().GetElementType(), out v))
                         return false;
                     rest.SetValue(v, k);
                 }
                 values[i] = rest;
             }
-            else if (a < args.Count)
+            else if (next < args.Count)
             {
                 // The last parameter, when it is text, takes the rest of the line.
                 bool tail = p.ParameterType == typeof(string) && i == ps.Length - 1;
-                string word = tail ? string.Join(" ", args.Skip(a)) : args[a];
-                a = tail ? args.Count : a + 1;
+                string word = tail ? string.Join(" ", args.Skip(next)) : args[next];
+                next = tail ? args.Count : next + 1;
                 if (!TryConvert(word, p.ParameterType, out values[i]))
                     return false;
             }
@@ -168,7 +168,7 @@ public static class Commands
             else
                 return false;
         }
-        return a == args.Count;
+        return next == args.Count;
     }
 
     static bool TryConvert(string s, Type t, out object value)

@@ -60,21 +60,21 @@ public static class SceneBuilder
     {
         root = new GameObject("Game");
         root.SetActive(false);
-        var m = Child("Managers", root.transform).transform;
-        Add<MenuManager>("MenuManager", m);
-        Add<GameManager>("GameManager", m);
-        Add<UiBtnHandler>("UiButtons", m);
-        Add<ServerAccess>("ServerAccess", m);
-        Add<NewServerAccess>("NewServerAccess", m);
-        Add<NetworkManager>("NetworkManager", m);
-        Add<ProfileAPI>("ProfileAPI", m);
-        Add<ZarinPalIAPManager>("ZarinPal", m);
-        Add<DialogBox>("DialogBox", m);
-        Add<MessageManager>("MessageManager", m);
-        Add<NotificationHandler>("Notifications", m).LocalMessage = "local-message";
-        Add<TimerHandler>("DiscountTimer", m);
-        var offers = Add<SpecialOfferManager>("SpecialOffers", m);
-        var sound = Add<SoundManager>("SoundManager", m);
+        var managers = Child("Managers", root.transform).transform;
+        Add<MenuManager>("MenuManager", managers);
+        Add<GameManager>("GameManager", managers);
+        Add<UiBtnHandler>("UiButtons", managers);
+        Add<ServerAccess>("ServerAccess", managers);
+        Add<NewServerAccess>("NewServerAccess", managers);
+        Add<NetworkManager>("NetworkManager", managers);
+        Add<ProfileAPI>("ProfileAPI", managers);
+        Add<ZarinPalIAPManager>("ZarinPal", managers);
+        Add<DialogBox>("DialogBox", managers);
+        Add<MessageManager>("MessageManager", managers);
+        Add<NotificationHandler>("Notifications", managers).LocalMessage = "local-message";
+        Add<TimerHandler>("DiscountTimer", managers);
+        var offers = Add<SpecialOfferManager>("SpecialOffers", managers);
+        var sound = Add<SoundManager>("SoundManager", managers);
         sound.MusicName = "music-name";
         sound.MusicalName = "musical-name";
         foreach (SoundEnum name in Enum.GetValues(typeof(SoundEnum)))
@@ -82,52 +82,52 @@ public static class SceneBuilder
             sound.EnvironmentSounds.Add(new SoundClass { Name = name });
             sound.BackgroundSounds.Add(new SoundClass { Name = name, Loop = true });
         }
-        var alarms = Add<StartLevelAlarmManager>("LevelAlarms", m);
+        var alarms = Add<StartLevelAlarmManager>("LevelAlarms", managers);
         alarms.Levels.Add(new StartLevelAlarmManager.LevelAlarmItemClass { SeasonId = 0, LevelId = 3, Type = DialogBoxTypeEnum.RateUs });
         alarms.Levels.Add(new StartLevelAlarmManager.LevelAlarmItemClass { SeasonId = 0, LevelId = 0, Type = DialogBoxTypeEnum.OneTimeOffer });
-        var ads = Add<VideoAdsManager>("VideoAds", m);
+        var ads = Add<VideoAdsManager>("VideoAds", managers);
         var tapsell = ads.gameObject.AddComponent<TapsellManager>();
         tapsell.GiftCoinCount = 20;
         tapsell.EndLevelCoinCount = 10;
         tapsell.CrossyEndLevelCoinCount = 15;
-        Add<TapsellBannerHandler>("BannerAds", m);
-        Add<PartnerHandler>("Partner", m);
-        Add<CampaignHandler>("Campaigns", m);
-        Add<InviteManager>("Invites", m);
-        Add<ChallengeLevelManager>("ChallengeLevels", m);
-        var dc = Add<DCHelper>("DailyChallenge", m);
+        Add<TapsellBannerHandler>("BannerAds", managers);
+        Add<PartnerHandler>("Partner", managers);
+        Add<CampaignHandler>("Campaigns", managers);
+        Add<InviteManager>("Invites", managers);
+        Add<ChallengeLevelManager>("ChallengeLevels", managers);
+        var dc = Add<DCHelper>("DailyChallenge", managers);
         dc.StartSeason = 0;
         dc.StartLevel = 7;
-        Add<CrossyLevelHandler>("CrossyLevels", m);
-        var crossy = Add<CrossyHandler>("Crossy", m);
+        Add<CrossyLevelHandler>("CrossyLevels", managers);
+        var crossy = Add<CrossyHandler>("Crossy", managers);
         crossy.UnlockSeason = 0;
         crossy.UnlockLevel = 11;
-        Add<CloudHandler>("Cloud", m);
-        Add<InGameAnimController>("InGameAnim", m);
-        var points = Add<PointManager>("Points", m);
+        Add<CloudHandler>("Cloud", managers);
+        Add<InGameAnimController>("InGameAnim", managers);
+        var points = Add<PointManager>("Points", managers);
         for (int s = 0; s < SeasonDb.SeasonCount; s++)
             points.LevelUpSeasons.Add(new LevelUpInfoClass { SeasonId = s });
-        Add<AssetBundleHandler>("AssetBundles", m);
-        Add<HamrahAvalManager>("HamrahAval", m);
-        Add<IrancellSDKmanager>("Irancell", m);
-        Add<AmaroidHelper>("Amaroid", m);
+        Add<AssetBundleHandler>("AssetBundles", managers);
+        Add<HamrahAvalManager>("HamrahAval", managers);
+        Add<IrancellSDKmanager>("Irancell", managers);
+        Add<AmaroidHelper>("Amaroid", managers);
         var top = Add<TopBarHandler>("TopBar", root.transform);
         Add<CoinsIngamePanel>("Coins", top.transform);
 
-        var u = Child("Menus", root.transform).transform;
-        var onboarding = Menu<Onboarding>(u);
+        var menus = Child("Menus", root.transform).transform;
+        var onboarding = Menu<Onboarding>(menus);
         onboarding.SwapSystem = Add<Assets.Swap>("Pager", onboarding.transform);
         onboarding.Navbar = new Image[3];
-        Menu<EnteranceAccountCheckMenu>(u);
-        Menu<InvitionMenu>(u);
-        var main = Menu<MainMenu>(u);
+        Menu<EnteranceAccountCheckMenu>(menus);
+        Menu<InvitionMenu>(menus);
+        var main = Menu<MainMenu>(menus);
         Add<TweenerBtn>("PlayBtn", main.transform).Loop = true;
         Add<BannerBtnAnimation>("BannerBtn", main.transform, false).gameObject.AddComponent<NativeBannerHandler>();
         offers.SpMenuTimer = Add<TimerLabelHandler>("SpecialOfferTimer", main.transform);
-        Add<PlusCharacter>("PlusCharacter", Menu<AmirzaPlusMainMenu>(u).transform);
-        BuildMap(u);
-        BuildLevel(u);
-        var shop = Menu<ShopMenu>(u);
+        Add<PlusCharacter>("PlusCharacter", Menu<AmirzaPlusMainMenu>(menus).transform);
+        BuildMap(menus);
+        BuildLevel(menus);
+        var shop = Menu<ShopMenu>(menus);
         int[] ids = { 0, 2, 3, 4, 6, 7 };
         shop.shopsItem = new ShopItem[ids.Length];
         for (int i = 0; i < ids.Length; i++)
@@ -136,28 +136,28 @@ public static class SceneBuilder
             shop.shopsItem[i].idItem = ids[i];
         }
         shop.DiscountIcon = Child("DiscountIcon", shop.transform, false);
-        var calendar = Menu<DcCalendarMenu>(u);
+        var calendar = Menu<DcCalendarMenu>(menus);
         calendar.Days = Enumerable.Range(0, 42).Select(i => Add<DayCalender>("Day" + i, calendar.transform)).ToList();
         calendar.AchivementHelper = Add<DCAchivement>("Achivement", calendar.transform);
         calendar.TodayStarsImg = new Image[3];
         calendar.StarStep = new Image[3];
-        var profile = Menu<ProfileMenu>(u);
+        var profile = Menu<ProfileMenu>(menus);
         profile.InvitionCodeLabel = Add<Text>("InvitionCodeLabel", Child("InviteCodePanel", profile.transform).transform);
-        Menu<GiftMenu>(u);
-        var camp = Menu<CampaignMenu>(u);
+        Menu<GiftMenu>(menus);
+        var camp = Menu<CampaignMenu>(menus);
         var scoreRow = Child("ScoreRow", camp.transform);
         scoreRow.AddComponent<HorizontalLayoutGroup>();
         camp.ScoreLabel = Add<Text>("ScoreLabel", scoreRow.transform);
-        var steps = Menu<InviteByStepMenu>(u);
+        var steps = Menu<InviteByStepMenu>(menus);
         steps.StepIconsParent = Child("StepIcons", steps.transform).transform;
         for (int i = 0; i < 5; i++)
             Add<Image>("Step" + i, steps.StepIconsParent);
-        Menu<InviteMessageMenu>(u);
-        Menu<BannerMenu>(u);
-        var reward = Menu<DailyRewardMenu>(u);
+        Menu<InviteMessageMenu>(menus);
+        Menu<BannerMenu>(menus);
+        var reward = Menu<DailyRewardMenu>(menus);
         Add<VideoAdsBtnHandler>("RewardVideo", reward.transform).AdsType = AdsTypeEnum.DailyReward;
-        Menu<InputMenu>(u);
-        var dialog = Menu<MessageMenu>(u);
+        Menu<InputMenu>(menus);
+        var dialog = Menu<MessageMenu>(menus);
         // The offer panels of the offer dialogs.
         var offerPanel = Add<SpecialOfferMenu>("SpecialOfferPanel", dialog.transform, false);
         offers.MenuTimer = Add<TimerLabelHandler>("OfferTimer", offerPanel.transform);
@@ -173,9 +173,9 @@ public static class SceneBuilder
 
     /// <summary>The map: its level panel (LevelMenu, MapData) holds the season drag (SwapSystem)
     /// and one level button for each level of the longest season.</summary>
-    static void BuildMap(Transform u)
+    static void BuildMap(Transform menus)
     {
-        var map = Menu<MapHandler>(u);
+        var map = Menu<MapHandler>(menus);
         var panel = Add<LevelMenu>("LevelPanel", map.transform);
         panel.gameObject.AddComponent<MapData>();
         var swap = Add<SwapSystem>("SeasonSwap", panel.transform);
@@ -185,9 +185,9 @@ public static class SceneBuilder
             Add<ButtonOnSeasonPanel>("Level" + (i + 1), swap.Scroll);
     }
 
-    static void BuildLevel(Transform u)
+    static void BuildLevel(Transform menus)
     {
-        var level = Menu<LevelManager>(u);
+        var level = Menu<LevelManager>(menus);
         var t = level.transform;
         Add<AbandonInGame>("AbandonPopup", t, false);
         var victory = Add<VictoryPanel>("VictoryPanel", t, false);
