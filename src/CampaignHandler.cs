@@ -7,13 +7,13 @@ public class CampaignHandler : MonoBehaviour {
     /// True only the first time a campaign id arrives; the campaign is then stored, so the same
     /// campaign's message is not queued again on later starts.
     /// </summary>
-    public bool InitNewCamp(CampaignModel ca, double ts)
+    public bool InitNewCamp(CampaignModel campaign, double ts)
     {
-        if (StorageManager.HasKey(StorageManager.CampPrefix + ca.id))
+        if (StorageManager.HasKey(StorageManager.CampPrefix + campaign.id))
         {
             return false;
         }
-        ProfileHelper.SaveCampaign(ca.id, new CampClass());
+        ProfileHelper.SaveCampaign(campaign.id, new CampClass());
         return true;
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The level screen. A level's word play is not here: its end calls the victory panels.
+/// The level screen; a level's end calls the victory panels.
 /// </summary>
 public class LevelManager : SimpleMenu<LevelManager>
 {

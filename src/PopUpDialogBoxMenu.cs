@@ -46,8 +46,7 @@ public abstract class PopUpDialogBoxMenu<T> : Menu<T> where T : PopUpDialogBoxMe
 
     protected void Answer(bool stat)
     {
-        Action<bool> callback = Callback;
-        if (callback != null)
-            callback(stat);
+        if (Callback != null)
+            Callback(stat);
     }
 }

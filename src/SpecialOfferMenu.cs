@@ -9,9 +9,9 @@ public class SpecialOfferMenu : MonoBehaviour {
     public Text CoinLabel;
     public Text PriceLabel;
 
-    public void Prepare(string cc, string pr)
+    public void Prepare(string coinCount, string price)
     {
-        CoinLabel.text = cc;
-        PriceLabel.text = pr;
+        CoinLabel.text = coinCount;
+        PriceLabel.text = price;
     }
 }
